@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 #region References
 using log4net;
-using PrinoVex.Archiving.Engine.Interfaces;
 using Redemption;
 using System.IO;
 using System.Data;
 using System.Data.SqlClient;
-using DataConnector;
-using PrinoVex.Archiving.Engine.Exceptions;
 using System.Reflection;
 using System.Configuration;
 using CS_Stemmer;
@@ -23,7 +20,7 @@ using System.Management;
 #endregion
 namespace PrinoVex.Archiving.Engine
 {
-    public partial class PSTArchiveEngine : PSTFolderStruture
+    public partial class PSTArchiveEngine
     {
         #region Archive Engine Functions
         /// <summary>
@@ -119,7 +116,7 @@ namespace PrinoVex.Archiving.Engine
         /// </summary>
         public void PstLogoff()
         {
-            VYtYehTqTp.Logoff();
+            m_objRDOSession.Logoff();
         }
 
         private void setArchiveFlag()
@@ -133,6 +130,11 @@ namespace PrinoVex.Archiving.Engine
                 FileStream fs = info.Create();
                 fs.Close();
             }
+        }
+
+        private string getExePath()
+        {
+            return Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
         }
 
         private void resetArchiveFlag()
@@ -151,7 +153,7 @@ namespace PrinoVex.Archiving.Engine
         {
             try
             {
-                nWQYHvqKWf.Delete();
+                searchFolder.Delete();
             }
             catch (Exception ExceptionObject)
             {
@@ -164,7 +166,7 @@ namespace PrinoVex.Archiving.Engine
         {
             // The counters are reset before the mailbox entry is read, so the values in use always
             // belong to the current mailbox.
-            l = GetLastCashId();
+            l = generateNewID();
 
             m = 0;
             JQTY4Xa83b = 0;
@@ -191,7 +193,7 @@ namespace PrinoVex.Archiving.Engine
         {
             logonPST(pstPath);
 
-            string defaultStoreName = VYtYehTqTp.Stores.DefaultStore.Name;
+            string defaultStoreName = m_objRDOSession.Stores.DefaultStore.Name;
 
             return defaultStoreName;
         }
@@ -331,11 +333,11 @@ namespace PrinoVex.Archiving.Engine
                 string columns = null;
                 string type = null;
                 string folderToArchive = null;
-                RDOFolder rootF = xBKY3xn7vH.IPMRootFolder;
+                RDOFolder rootF = m_RDOPstStore.IPMRootFolder;
                 RDOFolder2 rootF2 = (RDOFolder2)rootF;
                 // Each row needs FolderPath, FolderName and FolderType columns. The row for the
                 // IPM root is skipped because that folder already exists in the store.
-                foreach (DataRow row in AlKYC5xnl7.Rows)
+                foreach (DataRow row in pstFoldersTable.Rows)
                 {
                     folderToArchive = row["FolderPath"].ToString();
                     if ((rootF2.FolderPath.ToString().ToUpper()) == (folderToArchive.ToUpper()))
@@ -455,7 +457,7 @@ namespace PrinoVex.Archiving.Engine
                     string strGetFolderPath = m_objFolder2.FolderPath;
                     // Removes the store name wherever it appears in the path, so the result can be
                     // compared with the path built in createFolders.
-                    strGetFolderPath = strGetFolderPath.Replace(xBKY3xn7vH.Name, "");
+                    strGetFolderPath = strGetFolderPath.Replace(m_RDOPstStore.Name, "");
                     if (Convert.ToString(m_objFolder2.Name).Equals(f_strFolderToSearch, StringComparison.OrdinalIgnoreCase) && Convert.ToString(strGetFolderPath).Equals(f_strFolderPath, StringComparison.OrdinalIgnoreCase))
                     {
                         sEWY0FnIhG = (RDOFolder)m_objFolder2;
@@ -556,9 +558,9 @@ namespace PrinoVex.Archiving.Engine
 
                     if ((parentFolder.ToUpper()) == (folderToArchive.ToUpper()))
                     {
-                        // Result is returned through SU5Ygbaycj. The break only ends the loop at
+                        // Result is returned through m_RDOFolder. The break only ends the loop at
                         // this level.
-                        SU5Ygbaycj = (RDOFolder)folder;
+                        m_RDOFolder = (RDOFolder)folder;
                         break;
                     }
                     else
@@ -586,15 +588,15 @@ namespace PrinoVex.Archiving.Engine
             {
                 // Reads DatabaseType and ConnectionString from the executable's appSettings. A
                 // missing key makes .Value throw, and the error is logged and rethrown.
-                WyAYkuojI1 = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
-                string strDatabaseType = WyAYkuojI1.AppSettings.Settings["DatabaseType"].Value;
-                string strConnectionString = WyAYkuojI1.AppSettings.Settings["ConnectionString"].Value;
-                // Only "SQLLITE" is recognised, in any case. Any other value leaves lNkYDMmXKp
+                config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
+                string strDatabaseType = config.AppSettings.Settings["DatabaseType"].Value;
+                string strConnectionString = config.AppSettings.Settings["ConnectionString"].Value;
+                // Only "SQLLITE" is recognised, in any case. Any other value leaves dataAccessLayer
                 // unchanged.
                 switch (strDatabaseType.ToUpper())
                 {
                     case "SQLLITE":
-                        lNkYDMmXKp = new DataAccessLayer(strConnectionString, DataAccessLayer.StoreType.SQLLite);
+                        dataAccessLayer = new DataAccessLayer(strConnectionString, DataAccessLayer.StoreType.SQLite);
                         break;
                 }
             }
@@ -769,16 +771,16 @@ namespace PrinoVex.Archiving.Engine
         {
             try
             {
-                VYtYehTqTp = new RDOSession();
+                m_objRDOSession = new RDOSession();
 
                 // Opens the store in Unicode format. logonPST passes a null password.
-                xBKY3xn7vH = VYtYehTqTp.LogonPstStore(dbPath, Convert.ToInt32(rdoMsgFileFormat.rdoFormatUnicode), PstPassword);
-                SU5Ygbaycj = xBKY3xn7vH.IPMRootFolder;
-                RDOFolder sFolder = xBKY3xn7vH.SearchRootFolder;
+                m_RDOPstStore = m_objRDOSession.LogonPstStore(dbPath, Convert.ToInt32(rdoMsgFileFormat.rdoFormatUnicode), PstPassword);
+                m_RDOFolder = m_RDOPstStore.IPMRootFolder;
+                RDOFolder sFolder = m_RDOPstStore.SearchRootFolder;
 
                 // Search folders with this name left from earlier runs are removed before a new
                 // one is made. A failed delete is ignored so the rest still run.
-                foreach (RDOFolder folder in xBKY3xn7vH.SearchRootFolder.Folders)
+                foreach (RDOFolder folder in m_RDOPstStore.SearchRootFolder.Folders)
                 {
                     try
                     {
@@ -794,9 +796,9 @@ namespace PrinoVex.Archiving.Engine
                 }
                 // The IPM tree is validated before the new search folder is added under the search
                 // root.
-                xBKY3xn7vH.ValidateIPMTree();
-                // Kept in nWQYHvqKWf so that deleteSearchFolder can remove it later.
-                nWQYHvqKWf = sFolder.Folders.AddSearchFolder("PrinoVex Email Backup", null);
+                m_RDOPstStore.ValidateIPMTree();
+                // Kept in searchFolder so that deleteSearchFolder can remove it later.
+                searchFolder = sFolder.Folders.AddSearchFolder("PrinoVex Email Backup", null);
             }
             catch (Exception ex)
             {
@@ -816,10 +818,10 @@ namespace PrinoVex.Archiving.Engine
             {
                 PQMYj4QBVf = getExePath();
                 columns = new string[] { "MailboxID", "DeleteMail" };
-                // Looks up the mailbox by qYqYvBfUGm. Only the first row is read, and no match
+                // Looks up the mailbox by searchFor. Only the first row is read, and no match
                 // makes Rows[0] throw, which is logged and rethrown.
-                filter = "MailboxPath = '" + escapeSqlValue(qYqYvBfUGm) + "'";
-                ds = lNkYDMmXKp.ReadRecord("MailBox", columns, filter);
+                filter = "MailboxPath = '" + escapeSqlValue(searchFor) + "'";
+                ds = dataAccessLayer.ReadRecord("MailBox", columns, filter);
                 dtb = ds.Tables[0];
                 // MailboxID must be an integer. Any other value makes Convert throw.
                 FtcYIOgrY3 = System.Convert.ToInt32(dtb.Rows[0]["MailboxID"].ToString());

@@ -16,8 +16,6 @@ using Lucene.Net.Analysis.Standard;
 using Lucene.Net.Documents;
 using Lucene.Net.Index;
 using System.Diagnostics;
-using PrinoVex.Archiving.Logger;
-using PrinoVex.Archiving.Entities;
 
 using EPocalipse.IFilter;
 using Lucene.Net.Store;
@@ -25,7 +23,7 @@ using Lucene.Net.Store;
 
 namespace PrinoVex.Archiving.Engine
 {
-    public partial class PSTArchiveEngine : ICommonFunctions
+    public partial class PSTArchiveEngine
     {
         #region ICommonFunctions Members
 
@@ -40,13 +38,13 @@ namespace PrinoVex.Archiving.Engine
                 strSQl = "((" + fixcond + "  >= '" + sMin + "')" + 
                     "   and  (" + fixcond + " <= '" + sMax + "')) and (MessageClass IN (" + cond+ "))  order by " + fixcond + "";
 
-                nWQYHvqKWf.SearchCriteria.AsSQL = (strSQl);
-                nWQYHvqKWf.IsForegroundSearch = (true);
-                nWQYHvqKWf.Start ( );
+                searchFolder.SearchCriteria.AsSQL = (strSQl);
+                searchFolder.IsForegroundSearch = (true);
+                searchFolder.Start ( );
 
-                m_objLogFile.Info("ISREBUILD:: " + nWQYHvqKWf.IsRebuild);
+                m_objLogFile.Info("ISREBUILD:: " + searchFolder.IsRebuild);
 
-                while (nWQYHvqKWf.IsRebuild)
+                while (searchFolder.IsRebuild)
                 {
                     Thread.Sleep(500);
                 }
@@ -72,7 +70,7 @@ namespace PrinoVex.Archiving.Engine
 
                 writer.SetMergeFactor(1000);
 
-                resultToken = (WyAYkuojI1.AppSettings.Settings["MSofficeFileExtension"].Value.ToString());
+                resultToken = (config.AppSettings.Settings["MSofficeFileExtension"].Value.ToString());
 
                 string[] confName1;
                 string[] confValue1;
@@ -88,8 +86,8 @@ namespace PrinoVex.Archiving.Engine
 
                 string[] columnName;
 
-                configReader("Email", out confName1, out confValue1, out nodeList1);
-                configReader("Attachment", out confName2, out confValue2, out nodeList2);
+                getFields("Email", out confName1, out confValue1, out nodeList1);
+                getFields("Attachment", out confName2, out confValue2, out nodeList2);
 
                 
 
@@ -117,14 +115,14 @@ namespace PrinoVex.Archiving.Engine
                 {
                     if (isFinish == false)
                     {
-                        QV7Y7M4MG4 = lNkYDMmXKp.ReadRecord(JoinedTableName, columnName, "Email.EntryID = '" + item.EntryID.ToString().Replace("'", "''") + "' and Folder.MailboxID=" + FtcYIOgrY3);
-                        jpEYK2lBsp = QV7Y7M4MG4.Tables[0];
+                        data_set = dataAccessLayer.ReadRecord(JoinedTableName, columnName, "Email.EntryID = '" + item.EntryID.ToString().Replace("'", "''") + "' and Folder.MailboxID=" + FtcYIOgrY3);
+                        data_table = data_set.Tables[0];
 
 
 
-                        if (jpEYK2lBsp.Rows.Count > 0)//database 
+                        if (data_table.Rows.Count > 0)//database 
                         {
-                            if (jpEYK2lBsp.Rows[0][0].ToString().ToUpper() == item.EntryID.ToString().ToUpper())
+                            if (data_table.Rows[0][0].ToString().ToUpper() == item.EntryID.ToString().ToUpper())
                             {
                                 continue;                                
                             }
@@ -198,6 +196,28 @@ namespace PrinoVex.Archiving.Engine
             }
         }
 
+        private string cleanTextBody(string body)
+        {
+            return body;
+        }
+
+        /// <summary>
+        /// Writes the archive counts of the run after each contact, list, appointment, note and task
+        /// </summary>
+        private void updateItemStatus()
+        {
+            dataAccessLayer.ExecuteQuery(new StringBuilder(updateArchiveCount()));
+        }
+
+        /// <summary>
+        /// Reads the registered mailbox of the opened store, which the folder inserts need
+        /// </summary>
+        private void parseFolderList()
+        {
+            connectDatabase();
+            getMailBoxEntry();
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void insertEmailToDatabase(RDOMail item,
                     string[] filterFields, string[] filterValues, IndexWriter writer, string resultToken, string[] confName1, string[] confValue1, string[] confName2, XmlNodeList nodeList1)
@@ -213,7 +233,7 @@ namespace PrinoVex.Archiving.Engine
                 bool yes = false;
                 RDOFolder2 pRFolder = (RDOFolder2)item.Parent;
                 string temppath = pRFolder.FolderPath.ToString();
-                temppath = StringReplacor(temppath);
+                temppath = EscapeFolderPath(temppath);
 
 
                 DataRow[] resultRows = MTlYPDxmWo.Select("FolderPath = '" + temppath + "'");
@@ -222,19 +242,19 @@ namespace PrinoVex.Archiving.Engine
                 {
                     DataRow row = resultRows[i];
                     yes = true;
-                    HoYYyZHrhO = Convert.ToInt32(row["FolderID"].ToString());
+                    fldID = Convert.ToInt32(row["FolderID"].ToString());
                }
                     if (yes == false)
                     {
                         xtGYWIqRV7.Append(configureRootFolder(temppath));
                         DataRow dr = MTlYPDxmWo.NewRow();
-                        dr["FolderID"] = HoYYyZHrhO;
+                        dr["FolderID"] = fldID;
                         dr["FolderPath"] = pRFolder.FolderPath.ToString();
                         MTlYPDxmWo.Rows.Add(dr);
                     }
 
 
-                At1YwllcFv = countEmailAttachment(item, out emailColumnNames, out emailColumnValues, nodeList1, ref attachInHeader, ref rankAttach);
+                At1YwllcFv = readingMailXmlAttribute(item, out emailColumnNames, out emailColumnValues, nodeList1, ref attachInHeader, ref rankAttach);
 
                 string columnNameTemp = emailColumnNames.ToString();
                 string columnValueTemp = emailColumnValues.ToString();
@@ -251,14 +271,14 @@ namespace PrinoVex.Archiving.Engine
                 string path = TBHYZ5XkLT + At1YwllcFv + "_mail.msg";
                 item.SaveAs(path, rdoSaveAsType.olMSG);
 
-                insertToSingleFile(item, filterFields, filterValues, writer, resultToken, confName2, ref attachInHeader, ref rankAttach);
+                readAndStoreAttachments(item, filterFields, filterValues, writer, resultToken, confName2, ref attachInHeader, ref rankAttach);
 
               
-                xtGYWIqRV7.Append(editEmailDataBeforeInserting());
-                xtGYWIqRV7.Append(editAttachmentDataBeforeInserting());
+                xtGYWIqRV7.Append(updateArchiveCount());
+                xtGYWIqRV7.Append(lastArchivedTimeBatchQuery());
                 sw.Reset();
                 sw.Start();
-                lNkYDMmXKp.ExecuteQuery(xtGYWIqRV7);
+                dataAccessLayer.ExecuteQuery(xtGYWIqRV7);
                
                 sw.Stop();
 
@@ -281,8 +301,8 @@ namespace PrinoVex.Archiving.Engine
             StringBuilder finsubCHil1 = new StringBuilder();
             try
             {
-                qYqYvBfUGm = pstFilePath;
-                LoadPST(pstFilePath);
+                searchFor = pstFilePath;
+                logonPST(pstFilePath);
 
                 parseFolderList();
 
@@ -290,7 +310,7 @@ namespace PrinoVex.Archiving.Engine
 
                 if (finsubCHil1.ToString() != "")
                 {
-                    return lNkYDMmXKp.ExecuteQuery(finsubCHil1);
+                    return dataAccessLayer.ExecuteQuery(finsubCHil1);
                 }
                 else
                 {
@@ -321,7 +341,7 @@ namespace PrinoVex.Archiving.Engine
                 string[] confValueFolder;
                 XmlNodeList nodeListF;
 
-                configReader("Folder", out confNameFolder, out confValueFolder, out nodeListF);
+                getFields("Folder", out confNameFolder, out confValueFolder, out nodeListF);
 
                 if (selectedPath != "")
                 {
@@ -332,13 +352,13 @@ namespace PrinoVex.Archiving.Engine
 
                     for (int num = 0; num < mailBoxSplit.Length; num++)
                     {
-                        fFolder = (RDOFolder2)VYtYehTqTp.GetFolderFromPath(mailBoxSplit[num]);
+                        fFolder = (RDOFolder2)m_objRDOSession.GetFolderFromPath(mailBoxSplit[num]);
                         fp1 = (RDOFolder2)fFolder.Parent;
 
 
-                      HoYYyZHrhO = getNEforMaxFolder();
-                      string[]   columnValueFolder = { HoYYyZHrhO.ToString(), StringReplacor(fFolder.Name), resolvePathID(fp1.FolderPath.ToString()).ToString(), FtcYIOgrY3.ToString(), fFolder.DefaultItemType.ToString(), StringReplacor(fFolder.FolderPath.ToString()) };
-                        finsubCHil1.Append(verifyFolderRecord(confNameFolder, nodeListF, columnValueFolder));                        
+                      fldID = generateNewID();
+                      string[]   columnValueFolder = { fldID.ToString(), EscapeFolderPath(fFolder.Name), GetFolderIdByPath(fp1.FolderPath.ToString()).ToString(), FtcYIOgrY3.ToString(), fFolder.DefaultItemType.ToString(), EscapeFolderPath(fFolder.FolderPath.ToString()) };
+                        finsubCHil1.Append(InsertFolderRecord(confNameFolder, nodeListF, columnValueFolder));                        
                         finsubCHil1.Append(";");
 
 
@@ -363,7 +383,7 @@ namespace PrinoVex.Archiving.Engine
             try
             {
                 XmlNodeList nodeList1;
-                configReader("DistributionList", out ow3Y6oH0QD, out hfoYfJ3d49, out nodeList1);
+                getFields("DistributionList", out ow3Y6oH0QD, out hfoYfJ3d49, out nodeList1);
                 RDOItems items = rootFolder.Items;
 
                 items.Sort("LastModificationTime");
@@ -395,13 +415,13 @@ namespace PrinoVex.Archiving.Engine
                 for (int i = 0; i < resultRows.Length; i++)
                 {
                     DataRow row = resultRows[i];
-                    HoYYyZHrhO = Convert.ToInt32(row["FolderID"].ToString());
+                    fldID = Convert.ToInt32(row["FolderID"].ToString());
                 }
 
 
-                string dlName = configureDistributionListData(item, nodeList).ToString();
+                string dlName = readingDistributionListXmlAttribute(item, nodeList).ToString();
 
-                if (lNkYDMmXKp.CreateRecord("DistributionList", ow3Y6oH0QD, hfoYfJ3d49))
+                if (dataAccessLayer.CreateRecord("DistributionList", ow3Y6oH0QD, hfoYfJ3d49))
                 {
                     UYIYxdT44e++;
                       item.SaveAs(P2HYX6UBoT + toFileNamePart(dlName) + "_contact.msg", rdoSaveAsType.olMSG);
@@ -425,7 +445,7 @@ namespace PrinoVex.Archiving.Engine
             try
             {
                 XmlNodeList nodeList1;
-                configReader("Contact", out ow3Y6oH0QD, out hfoYfJ3d49, out nodeList1);
+                getFields("Contact", out ow3Y6oH0QD, out hfoYfJ3d49, out nodeList1);
                 RDOItems items = rootFolder.Items;
 
                 items.Sort("LastModificationTime");
@@ -457,13 +477,13 @@ namespace PrinoVex.Archiving.Engine
                 for (int i = 0; i < resultRows.Length; i++)
                 {
                     DataRow row = resultRows[i];
-                    HoYYyZHrhO = Convert.ToInt32(row["FolderID"].ToString());
+                    fldID = Convert.ToInt32(row["FolderID"].ToString());
                 }
 
-                string contactName = saveContactDataBeforeSaving(item, nodeList).ToString();
+                string contactName = readingContactXmlAttribute(item, nodeList).ToString();
 
 
-                if (lNkYDMmXKp.CreateRecord("Contact", ow3Y6oH0QD, hfoYfJ3d49))
+                if (dataAccessLayer.CreateRecord("Contact", ow3Y6oH0QD, hfoYfJ3d49))
                 {
                     UYIYxdT44e++;
 
@@ -488,7 +508,7 @@ namespace PrinoVex.Archiving.Engine
             {
                 columnName = new string[] { "ContactsID" };
 
-                contactDataSet = lNkYDMmXKp.ReadRecord("Contact", columnName, "EntryID ='" + (entryId ?? string.Empty).Replace("'", "''") + "'");
+                contactDataSet = dataAccessLayer.ReadRecord("Contact", columnName, "EntryID ='" + (entryId ?? string.Empty).Replace("'", "''") + "'");
                 contactTable = contactDataSet.Tables[0];
 
                 if (contactTable.Rows.Count > 0)
@@ -518,7 +538,7 @@ namespace PrinoVex.Archiving.Engine
             try
             {
                 XmlNodeList nodeList1;
-                configReader("Calender", out ow3Y6oH0QD, out hfoYfJ3d49, out nodeList1);
+                getFields("Calender", out ow3Y6oH0QD, out hfoYfJ3d49, out nodeList1);
                 RDOItems items = rootFolder.Items;
                 items.Sort("LastModificationTime");
                 foreach (RDOMail item in items)
@@ -548,12 +568,12 @@ namespace PrinoVex.Archiving.Engine
                 for (int i = 0; i < resultRows.Length; i++)
                 {
                     DataRow row = resultRows[i];
-                    HoYYyZHrhO = Convert.ToInt32(row["FolderID"].ToString());
+                    fldID = Convert.ToInt32(row["FolderID"].ToString());
                 }
 
-                string calendarName = configureCalenderData(item, nodeList).ToString();
+                string calendarName = readingCalenderXmlAttribute(item, nodeList).ToString();
 
-                if (lNkYDMmXKp.CreateRecord("Calender", ow3Y6oH0QD, hfoYfJ3d49))
+                if (dataAccessLayer.CreateRecord("Calender", ow3Y6oH0QD, hfoYfJ3d49))
                 {
                     eKLYmWOTqP++;
                       item.SaveAs(JiJYrNZ5EL + toFileNamePart(calendarName) + "_calender.msg", rdoSaveAsType.olMSG);
@@ -579,7 +599,7 @@ namespace PrinoVex.Archiving.Engine
             try
             {
                 XmlNodeList nodeList1;
-                configReader("Notes", out ow3Y6oH0QD, out hfoYfJ3d49, out nodeList1);
+                getFields("Notes", out ow3Y6oH0QD, out hfoYfJ3d49, out nodeList1);
                 RDOItems items = rootFolder.Items;
 
                 items.Sort("LastModificationTime");
@@ -611,14 +631,14 @@ namespace PrinoVex.Archiving.Engine
                 for (int i = 0; i < resultRows.Length; i++)
                 {
                     DataRow row = resultRows[i];
-                    HoYYyZHrhO = Convert.ToInt32(row["FolderID"].ToString());
+                    fldID = Convert.ToInt32(row["FolderID"].ToString());
                 }
 
 
 
-                string notesName = configureNotesData(item, nodeList).ToString();
+                string notesName = readingCalenderXmlAttribute(item, nodeList).ToString();
 
-                if (lNkYDMmXKp.CreateRecord("Notes", ow3Y6oH0QD, hfoYfJ3d49))
+                if (dataAccessLayer.CreateRecord("Notes", ow3Y6oH0QD, hfoYfJ3d49))
                 {
                     LyiY8k5FeG++;
                       item.SaveAs(UrgYB672ZS + toFileNamePart(notesName) + "_notes.msg", rdoSaveAsType.olMSG);
@@ -644,7 +664,7 @@ namespace PrinoVex.Archiving.Engine
             try
             {
                 XmlNodeList nodeList1;
-                configReader("Tasks", out ow3Y6oH0QD, out hfoYfJ3d49, out nodeList1);
+                getFields("Tasks", out ow3Y6oH0QD, out hfoYfJ3d49, out nodeList1);
 
                 RDOItems items = rootFolder.Items;
 
@@ -676,12 +696,12 @@ namespace PrinoVex.Archiving.Engine
                 for (int index = 0; index < resultRows.Length; index++)
                 {
                     DataRow row = resultRows[index];
-                    HoYYyZHrhO = Convert.ToInt32(row["FolderID"].ToString());
+                    fldID = Convert.ToInt32(row["FolderID"].ToString());
                 }
 
-                string taskName = configureTaskData(item, nodeList).ToString();
+                string taskName = readingCalenderXmlAttribute(item, nodeList).ToString();
 
-                if (lNkYDMmXKp.CreateRecord("Tasks", ow3Y6oH0QD, hfoYfJ3d49))
+                if (dataAccessLayer.CreateRecord("Tasks", ow3Y6oH0QD, hfoYfJ3d49))
                 {
                     lWwYFreGTN++;
                       item.SaveAs(this.i + toFileNamePart(taskName) + "_task.msg", rdoSaveAsType.olMSG);

@@ -16,7 +16,7 @@ namespace PrinoVex.Archiving.Engine
     using System.Data;
 
 
-    public partial class PSTArchiveEngine : ArchiveEngine
+    public partial class PSTArchiveEngine
     {
         #region FunctionforArchivingJournal
         /// <summary>
@@ -33,7 +33,7 @@ namespace PrinoVex.Archiving.Engine
                 XmlNodeList objXmlNodeListJournal;
                 // The schema read fills ow3Y6oH0QD and hfoYfJ3d49 and returns the node list that
                 // drives the per-entry reads below.
-                readingXmlSchema("Journal", out ow3Y6oH0QD, out hfoYfJ3d49, out objXmlNodeListJournal);
+                getFields("Journal", out ow3Y6oH0QD, out hfoYfJ3d49, out objXmlNodeListJournal);
                 RDOItems objRDOItems = objRDOFolder.Items;
                 // The false argument sorts ascending, so journal entries are archived from the
                 // oldest change to the most recent.
@@ -69,26 +69,26 @@ namespace PrinoVex.Archiving.Engine
                 // apostrophe still forms a valid DataTable filter expression instead of ending the
                 // quoted literal early.
                 DataRow[] folderrow = MTlYPDxmWo.Select("FolderPath = '" + (objRDOFolder.FolderPath.ToString().Replace("'", "''")) + "'");// Where clause
-                // If several rows share the path, the last one sets HoYYyZHrhO. If none match,
-                // HoYYyZHrhO keeps the value from the previous item, and the FOLDERID column then
+                // If several rows share the path, the last one sets fldID. If none match,
+                // fldID keeps the value from the previous item, and the FOLDERID column then
                 // receives that value.
                 foreach (DataRow dr in folderrow)
                 {
-                    HoYYyZHrhO = Convert.ToInt32(dr["FolderID"].ToString());
+                    fldID = Convert.ToInt32(dr["FolderID"].ToString());
                 }
                 // This call must run before CreateRecord because it fills ow3Y6oH0QD and
                 // hfoYfJ3d49, the arrays that CreateRecord receives.
-                string strHashCode = readingJournalXmlAttribute(journalItm, objXmlNodeListJournal).ToString();
+                string strHashCode = readingCalenderXmlAttribute(journalItm, objXmlNodeListJournal).ToString();
 
                 // The message file is written, n is counted and the index is rebuilt only when the
                 // record was created. A failed insert leaves no file behind for that entry.
-                if (lNkYDMmXKp.CreateRecord("Journal", ow3Y6oH0QD, hfoYfJ3d49))
+                if (dataAccessLayer.CreateRecord("Journal", ow3Y6oH0QD, hfoYfJ3d49))
                 {
                     n += 1;
                     // The file name ends in the hash string returned by the reader. Two entries
                     // with the same returned value therefore target the same file name under j.
                     journalItm.SaveAs(j + strHashCode + "_journal.msg", (int)rdoSaveAsType.olMSG);
-                    LuceneIndexCreation();
+                    createIndexFolder();
                 }
             }
             catch (Exception exception)
@@ -146,14 +146,14 @@ namespace PrinoVex.Archiving.Engine
                     // every later branch that needs the key can rely on it already being set.
                     if (i == 0)
                     {
-                        intPriAttKey = matchMaxID();
+                        intPriAttKey = generateNewID();
                         strValues.Append(intPriAttKey.ToString());
                         strValues.Append(",");
                         i++;
                     }
                     else if (iterx.InnerText.ToUpper() == "FOLDERID")
                     {
-                        strValues.Append(HoYYyZHrhO.ToString());
+                        strValues.Append(fldID.ToString());
                         strValues.Append(",");
                         i++;
                     }
@@ -182,7 +182,7 @@ namespace PrinoVex.Archiving.Engine
                             MD5HashCodestrBuilder.Append(objRDOMail.Attachments.Item(j).FileName.ToString());
                         }
                         strValues.Append("'");
-                        strValues.Append(GenerateMD5HashCode(MD5HashCodestrBuilder.ToString().Trim()));
+                        strValues.Append(MD5Hash(MD5HashCodestrBuilder.ToString().Trim()));
                         strValues.Append("',");
                     }
                     else
@@ -203,7 +203,7 @@ namespace PrinoVex.Archiving.Engine
                                 }
                                 else if (objRDOMail.BodyFormat == 2 && iterx.InnerText.ToUpper() == "HTMLBODY")
                                 {
-                                    strVal = readingHtmlBody(objRDOMail, intPriAttKey, ref htAttachments, ref intAttachmentCount);
+                                    strVal = checkInlineImg(objRDOMail, intPriAttKey, ref htAttachments, ref intAttachmentCount);
                                 }
                                 else
                                 {
@@ -214,7 +214,7 @@ namespace PrinoVex.Archiving.Engine
                                 // single-quoted literal appended around it.
                                 if (strVal != null)
                                 {
-                                    strVal = ReplaceQuote4SQLQuery(strVal);
+                                    strVal = escapeSqlValue(strVal);
                                 }//to replace '...
                                 strValues.Append(strVal);
                                 strValues.Append("',");
@@ -279,7 +279,7 @@ namespace PrinoVex.Archiving.Engine
                                 object[] objstrVal = (object[])objRDOMail.Fields[iterx.InnerText];
                                 if (objstrVal != null)
                                 {
-                                    strVal = ReplaceQuote4SQLQuery(objstrVal[0].ToString());
+                                    strVal = escapeSqlValue(objstrVal[0].ToString());
                                 }
 
                                 strValues.Append(strVal);
@@ -324,13 +324,13 @@ namespace PrinoVex.Archiving.Engine
                     ow3Y6oH0QD[i] = iterx.InnerText;
                     if (i == 0)
                     {
-                        intPriAttKey = matchMaxID();
+                        intPriAttKey = generateNewID();
                         hfoYfJ3d49[i] = intPriAttKey.ToString();
                         i++;
                     }
                     else if (ow3Y6oH0QD[i].ToUpper() == "FOLDERID")
                     {
-                        hfoYfJ3d49[i] = HoYYyZHrhO.ToString();
+                        hfoYfJ3d49[i] = fldID.ToString();
                         i++;
                     }
                     else if (ow3Y6oH0QD[i].ToUpper() == "ARCHIVINGID")
@@ -358,7 +358,7 @@ namespace PrinoVex.Archiving.Engine
                                 // the array.
                                 if (hfoYfJ3d49[i] != null)
                                 {
-                                    hfoYfJ3d49[i] = ReplaceQuote4SQLQuery(hfoYfJ3d49[i]);
+                                    hfoYfJ3d49[i] = escapeSqlValue(hfoYfJ3d49[i]);
                                 }
                                 break;
                             case "Integer":
@@ -386,7 +386,7 @@ namespace PrinoVex.Archiving.Engine
                                 object[] objstrVal = (object[])objDistlist.Fields[iterx.InnerText];
                                 if (objstrVal != null)
                                 {
-                                    hfoYfJ3d49[i] = ReplaceQuote4SQLQuery(objstrVal[0].ToString());
+                                    hfoYfJ3d49[i] = escapeSqlValue(objstrVal[0].ToString());
                                 }
                                 break;
 
@@ -425,13 +425,13 @@ namespace PrinoVex.Archiving.Engine
                         // name.
                         if (i == 0)
                         {
-                            intPriAttKey = matchMaxID();
+                            intPriAttKey = generateNewID();
                             hfoYfJ3d49[i] = intPriAttKey.ToString();
                             i++;
                         }
                         else if (ow3Y6oH0QD[i].ToUpper() == "FOLDERID")
                         {
-                            hfoYfJ3d49[i] = HoYYyZHrhO.ToString();
+                            hfoYfJ3d49[i] = fldID.ToString();
                             i++;
                         }
                         else if (ow3Y6oH0QD[i].ToUpper() == "ARCHIVINGID")
@@ -458,7 +458,7 @@ namespace PrinoVex.Archiving.Engine
                                     }
                                     if (hfoYfJ3d49[i] != null)
                                     {
-                                        hfoYfJ3d49[i] = ReplaceQuote4SQLQuery(hfoYfJ3d49[i]);
+                                        hfoYfJ3d49[i] = escapeSqlValue(hfoYfJ3d49[i]);
                                     }
                                     break;
                                 case "Integer":
@@ -478,7 +478,7 @@ namespace PrinoVex.Archiving.Engine
                                     object[] objstrVal = (object[])objContact.Fields[iterx.InnerText];
                                     if (objstrVal != null)
                                     {
-                                        hfoYfJ3d49[i] = ReplaceQuote4SQLQuery(objstrVal[0].ToString());
+                                        hfoYfJ3d49[i] = escapeSqlValue(objstrVal[0].ToString());
                                     }
                                     break;
                             }
@@ -521,13 +521,13 @@ namespace PrinoVex.Archiving.Engine
                         // name.
                         if (i == 0)
                         {
-                            intPriAttKey = matchMaxID();
+                            intPriAttKey = generateNewID();
                             hfoYfJ3d49[i] = intPriAttKey.ToString();
                             i++;
                         }
                         else if (ow3Y6oH0QD[i].ToUpper() == "FOLDERID")
                         {
-                            hfoYfJ3d49[i] = HoYYyZHrhO.ToString();
+                            hfoYfJ3d49[i] = fldID.ToString();
                             i++;
                         }
                         else if (ow3Y6oH0QD[i].ToUpper() == "ARCHIVINGID")
@@ -553,7 +553,7 @@ namespace PrinoVex.Archiving.Engine
                                     }
                                     if (hfoYfJ3d49[i] != null)
                                     {
-                                        hfoYfJ3d49[i] = ReplaceQuote4SQLQuery(hfoYfJ3d49[i]);
+                                        hfoYfJ3d49[i] = escapeSqlValue(hfoYfJ3d49[i]);
                                     }
                                     break;
                                 case "Integer":
@@ -573,7 +573,7 @@ namespace PrinoVex.Archiving.Engine
                                     object[] objstrVal = (object[])objAppointmentItem.Fields[iterx.InnerText];
                                     if (objstrVal != null)
                                     {
-                                        hfoYfJ3d49[i] = ReplaceQuote4SQLQuery(objstrVal[0].ToString());
+                                        hfoYfJ3d49[i] = escapeSqlValue(objstrVal[0].ToString());
                                     }
                                     break;
                             }
@@ -621,13 +621,13 @@ namespace PrinoVex.Archiving.Engine
                         // name.
                         if (i == 0)
                         {
-                            intPriAttKey = matchMaxID();
+                            intPriAttKey = generateNewID();
                             hfoYfJ3d49[i] = intPriAttKey.ToString();
                             i++;
                         }
                         else if (ow3Y6oH0QD[i].ToUpper() == "FOLDERID")
                         {
-                            hfoYfJ3d49[i] = HoYYyZHrhO.ToString();
+                            hfoYfJ3d49[i] = fldID.ToString();
                             i++;
                         }
                         else if (ow3Y6oH0QD[i].ToUpper() == "ARCHIVINGID")
@@ -653,7 +653,7 @@ namespace PrinoVex.Archiving.Engine
                                     }
                                     if (hfoYfJ3d49[i] != null)
                                     {
-                                        hfoYfJ3d49[i] = ReplaceQuote4SQLQuery(hfoYfJ3d49[i]);
+                                        hfoYfJ3d49[i] = escapeSqlValue(hfoYfJ3d49[i]);
                                     }
                                     break;
                                 case "Integer":
@@ -673,7 +673,7 @@ namespace PrinoVex.Archiving.Engine
                                     object[] objstrVal = (object[])objNoteItem.Fields[iterx.InnerText];
                                     if (objstrVal != null)
                                     {
-                                        hfoYfJ3d49[i] = ReplaceQuote4SQLQuery(objstrVal[0].ToString());
+                                        hfoYfJ3d49[i] = escapeSqlValue(objstrVal[0].ToString());
                                     }
                                     break;
                             }
@@ -720,13 +720,13 @@ namespace PrinoVex.Archiving.Engine
                         // name.
                         if (i == 0)
                         {
-                            intPriAttKey = matchMaxID();
+                            intPriAttKey = generateNewID();
                             hfoYfJ3d49[i] = intPriAttKey.ToString();
                             i++;
                         }
                         else if (ow3Y6oH0QD[i].ToUpper() == "FOLDERID")
                         {
-                            hfoYfJ3d49[i] = HoYYyZHrhO.ToString();
+                            hfoYfJ3d49[i] = fldID.ToString();
                             i++;
                         }
                         else if (ow3Y6oH0QD[i].ToUpper() == "ARCHIVINGID")
@@ -752,7 +752,7 @@ namespace PrinoVex.Archiving.Engine
                                     }
                                     if (hfoYfJ3d49[i] != null)
                                     {
-                                        hfoYfJ3d49[i] = ReplaceQuote4SQLQuery(hfoYfJ3d49[i]);
+                                        hfoYfJ3d49[i] = escapeSqlValue(hfoYfJ3d49[i]);
                                     }
                                     break;
                                 case "Integer":
@@ -772,7 +772,7 @@ namespace PrinoVex.Archiving.Engine
                                     object[] objstrVal = (object[])objTaskItem.Fields[iterx.InnerText];
                                     if (objstrVal != null)
                                     {
-                                        hfoYfJ3d49[i] = ReplaceQuote4SQLQuery(objstrVal[0].ToString());
+                                        hfoYfJ3d49[i] = escapeSqlValue(objstrVal[0].ToString());
                                     }
                                     break;
                             }

@@ -10,7 +10,6 @@ using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using Redemption;
-using LuceneClass;
 using Lucene.Net.Index;
 using Lucene.Net.Analysis;
 using Lucene.Net.Analysis.Standard;
@@ -20,7 +19,7 @@ using log4net.Config;
 
 namespace PrinoVex.Archiving.Engine
 {
-    public partial class PSTArchiveEngine : AbstractEngine
+    public partial class PSTArchiveEngine
     {
         #region Archiving_Internal 3-june-2010
         #region Internal Methods
@@ -53,7 +52,7 @@ namespace PrinoVex.Archiving.Engine
                     }
                     else if (ow3Y6oH0QD[intAttendees].ToUpper() == "FOLDERID")
                     {
-                        hfoYfJ3d49[intAttendees] = HoYYyZHrhO.ToString();
+                        hfoYfJ3d49[intAttendees] = fldID.ToString();
                         intAttendees++;
                     }
                     else if (ow3Y6oH0QD[intAttendees].ToUpper() == "ARCHIVINGID")
@@ -89,7 +88,7 @@ namespace PrinoVex.Archiving.Engine
                                 // and dates are written as converted.
                                 if (hfoYfJ3d49[intAttendees] != null)
                                 {
-                                    hfoYfJ3d49[intAttendees] = Mk9fpGes0(hfoYfJ3d49[intAttendees]);
+                                    hfoYfJ3d49[intAttendees] = escapeSqlValue(hfoYfJ3d49[intAttendees]);
                                 }
                                 break;
                             case "Integer":
@@ -133,9 +132,9 @@ namespace PrinoVex.Archiving.Engine
         {
             try
             {
-                yGWYsYErYs = new XmlDocument();
-                yGWYsYErYs.Load(WyAYkuojI1.AppSettings.Settings["MapSchemaPath"].Value.ToString());
-                XmlNodes = yGWYsYErYs.GetElementsByTagName(strTable);
+                doc = new XmlDocument();
+                doc.Load(config.AppSettings.Settings["MapSchemaPath"].Value.ToString());
+                XmlNodes = doc.GetElementsByTagName(strTable);
                 // Only the first element named after the table is used. The schema must contain
                 // one, or indexing [0] throws and the error is logged and rethrown.
                 XmlNodes = XmlNodes[0].ChildNodes;
@@ -181,10 +180,10 @@ namespace PrinoVex.Archiving.Engine
             {
                 int ID = 0;
                 string[] columns = { "ID" };
-                QV7Y7M4MG4 = lNkYDMmXKp.ReadRecord("GenerateID", columns, null);
-                jpEYK2lBsp = QV7Y7M4MG4.Tables[0];
+                data_set = dataAccessLayer.ReadRecord("GenerateID", columns, null);
+                data_table = data_set.Tables[0];
                 // If several rows come back the last one wins. No rows gives 0.
-                foreach (DataRow drDT in jpEYK2lBsp.Rows)
+                foreach (DataRow drDT in data_table.Rows)
                 {
                     ID = Convert.ToInt32(drDT[0].ToString());
                 }
@@ -207,7 +206,7 @@ namespace PrinoVex.Archiving.Engine
                 string[] columns = { "ID" };
                 count = getLastRowID() + 1;
                 string[] values = { count.ToString() };
-                lNkYDMmXKp.UpdateRecord("GenerateID", columns, values, null);
+                dataAccessLayer.UpdateRecord("GenerateID", columns, values, null);
             }
             catch (Exception ex)
             {
@@ -253,7 +252,7 @@ namespace PrinoVex.Archiving.Engine
                     if (CounterCont < objOutlookMail.Attachments.Count)
                     {
                         strWHereCndEmail = "EmailID    =   " + At1YwllcFv;
-                        xtGYWIqRV7.Append(lNkYDMmXKp.PrepareUpdateQuery("Email", columns, values, strWHereCndEmail));
+                        xtGYWIqRV7.Append(dataAccessLayer.PrepareUpdateQuery("Email", columns, values, strWHereCndEmail));
                         xtGYWIqRV7.Append(";");
                     }
                 }
@@ -433,9 +432,9 @@ namespace PrinoVex.Archiving.Engine
                               attachmentID.ToString(), 
                               At1YwllcFv.ToString(),
                               "Email",                  
-                              Mk9fpGes0(attachmentName), 
-                              Mk9fpGes0(atchmentPath.ToString()), 
-                              Mk9fpGes0(PIBYJFLuDv),
+                              escapeSqlValue(attachmentName), 
+                              escapeSqlValue(atchmentPath.ToString()), 
+                              escapeSqlValue(PIBYJFLuDv),
                               attachemtSize,
                               System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
                               "Active",
@@ -446,7 +445,7 @@ namespace PrinoVex.Archiving.Engine
                 objWatchIns.Start();
                 // Inserts are only appended to the shared batch here. Nothing reaches the database
                 // until the batch is run elsewhere.
-                xtGYWIqRV7.Append(lNkYDMmXKp.PrepareInsertQuery("Attachments", columns, values));
+                xtGYWIqRV7.Append(dataAccessLayer.PrepareInsertQuery("Attachments", columns, values));
                 xtGYWIqRV7.Append(";");
                 objWatchIns.Stop();
                 // This counter of queued attachment inserts is written later into ArchivedHistory.
@@ -468,7 +467,7 @@ namespace PrinoVex.Archiving.Engine
         {
             try
             {
-                return WyAYkuojI1.AppSettings.Settings["IndexPath"].Value.ToString();
+                return config.AppSettings.Settings["IndexPath"].Value.ToString();
             }
             catch (Exception ex)
             {
@@ -612,11 +611,11 @@ namespace PrinoVex.Archiving.Engine
                 string[] columns = { "LastArchivedOn", "frequency" };
                 // Single quotes in the path are doubled so the literal stays intact. Only the
                 // newest mailbox row for the path is read.
-                string strWhereCnd = " MailboxPath='" + (qYqYvBfUGm ?? "").Replace("'", "''") + "'" + "  order by MailboxID desc limit 0,1";
-                QV7Y7M4MG4 = lNkYDMmXKp.ReadRecord("MailBox", columns, strWhereCnd);
-                jpEYK2lBsp = QV7Y7M4MG4.Tables[0];
-                Date = jpEYK2lBsp.Rows[0]["LastArchivedOn"].ToString();
-                FrequencyValue = jpEYK2lBsp.Rows[0]["frequency"].ToString();
+                string strWhereCnd = " MailboxPath='" + (searchFor ?? "").Replace("'", "''") + "'" + "  order by MailboxID desc limit 0,1";
+                data_set = dataAccessLayer.ReadRecord("MailBox", columns, strWhereCnd);
+                data_table = data_set.Tables[0];
+                Date = data_table.Rows[0]["LastArchivedOn"].ToString();
+                FrequencyValue = data_table.Rows[0]["frequency"].ToString();
                 // The frequency is stored as text such as "7 Days", and only the number before the
                 // first space is kept, here 7. Text without a space makes Substring throw.
                 FrequencyValue = FrequencyValue.Substring(0, FrequencyValue.IndexOf(" "));
@@ -653,9 +652,9 @@ namespace PrinoVex.Archiving.Engine
                 string[] columns = { "max(" + strHistoryTable + ")" };
                 string strTable = table + " inner join Folder on Folder.FolderId = " + table + ".FolderId";
                 string strWhereCnd = "Folder.MailboxId = " + this.FtcYIOgrY3;
-                QV7Y7M4MG4 = lNkYDMmXKp.ReadRecord(strTable, columns, strWhereCnd);
-                jpEYK2lBsp = QV7Y7M4MG4.Tables[0];
-                Date = jpEYK2lBsp.Rows[0][0].ToString();
+                data_set = dataAccessLayer.ReadRecord(strTable, columns, strWhereCnd);
+                data_table = data_set.Tables[0];
+                Date = data_table.Rows[0][0].ToString();
                 return Date;
             }
             catch (Exception ex)
@@ -696,7 +695,7 @@ namespace PrinoVex.Archiving.Engine
                 // schema.
                 string[] values = { intLastArchivedId.ToString(), FtcYIOgrY3.ToString(), dateTime, filters.From, filters.To, m.ToString(), JQTY4Xa83b.ToString(), UYIYxdT44e.ToString(), eKLYmWOTqP.ToString(),
                                         n.ToString(), LyiY8k5FeG.ToString(), lWwYFreGTN.ToString()};
-                bool res = lNkYDMmXKp.CreateRecord("ArchivedHistory", ow3Y6oH0QD, values);
+                bool res = dataAccessLayer.CreateRecord("ArchivedHistory", ow3Y6oH0QD, values);
 
                 if (!res)
                 {
@@ -727,8 +726,8 @@ namespace PrinoVex.Archiving.Engine
                 // Both this method and lastArchivedTimeBatchQuery take their WHERE clause, columns
                 // and values from vaKYG1xPZ7. This one runs the update at once, while the other
                 // only returns it for a batch.
-                vaKYG1xPZ7(out strWhereCnd, out BatchColumn, out BatchValue);
-                lNkYDMmXKp.UpdateRecord("MailBox", BatchColumn, BatchValue, strWhereCnd);
+                updateMailBoxSetting(out strWhereCnd, out BatchColumn, out BatchValue);
+                dataAccessLayer.UpdateRecord("MailBox", BatchColumn, BatchValue, strWhereCnd);
             }
             catch (Exception ex)
             {
@@ -749,8 +748,8 @@ namespace PrinoVex.Archiving.Engine
             {
                 string strWhereCnd;
                 string[] BatchColumn, BatchValue;
-                vaKYG1xPZ7(out strWhereCnd, out BatchColumn, out BatchValue);
-                LastArchiveQuery.Append(lNkYDMmXKp.PrepareUpdateQuery("MailBox", BatchColumn, BatchValue, strWhereCnd));
+                updateMailBoxSetting(out strWhereCnd, out BatchColumn, out BatchValue);
+                LastArchiveQuery.Append(dataAccessLayer.PrepareUpdateQuery("MailBox", BatchColumn, BatchValue, strWhereCnd));
                 LastArchiveQuery.Append(";");
                 return LastArchiveQuery.ToString();
             }

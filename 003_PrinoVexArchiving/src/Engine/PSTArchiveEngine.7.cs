@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Data;
 using System.IO;
-using DataConnector;
 using System.Collections;
 using log4net;
 using Microsoft.Win32;
@@ -15,7 +14,7 @@ namespace PrinoVex.Archiving.Engine
     /// <summary>
     /// Class containing the methods for archiving the PST
     /// </summary>
-    public partial class PSTArchiveEngine : Archiving
+    public partial class PSTArchiveEngine
     {
         #region Public functions
 
@@ -26,10 +25,10 @@ namespace PrinoVex.Archiving.Engine
         {
             try
             {
-                // The data access layer is initialised on every call, so lNkYDMmXKp is set before
+                // The data access layer is initialised on every call, so dataAccessLayer is set before
                 // it is used.
-                InitDataAccessLayer();
-                lNkYDMmXKp.IndexQuery();
+                connectDatabase();
+                dataAccessLayer.IndexQuery();
                 //Call to index query
             }
             catch (Exception ex)
@@ -47,10 +46,10 @@ namespace PrinoVex.Archiving.Engine
         {
             try
             {
-                InitDataAccessLayer();
+                connectDatabase();
                 // Any failure during synchronisation is swallowed without logging, so callers
                 // cannot tell it failed.
-                lNkYDMmXKp.Synchronous();
+                dataAccessLayer.Synchronous();
             }
             catch (Exception ex)
             {
@@ -69,10 +68,10 @@ namespace PrinoVex.Archiving.Engine
 
             try
             {
-                InitDataAccessLayer();
+                connectDatabase();
                 // Errors are logged, not rethrown, so the caller gets no signal if the status was
                 // not set to Resume.
-                lNkYDMmXKp.UpdateRecord("MailBox", columns, values, sWhereClause);
+                dataAccessLayer.UpdateRecord("MailBox", columns, values, sWhereClause);
             }
             catch (Exception ex)
             {
@@ -197,7 +196,7 @@ namespace PrinoVex.Archiving.Engine
                 // The archiving ID is appended unquoted, so it must be a value that reads as a
                 // number in SQL.
                 sWhereClause = "ArchivingID = " + l;
-                sbQuery.Append(lNkYDMmXKp.PrepareUpdateQuery("ArchivedHistory", sColumnName, sColumnValue, sWhereClause));
+                sbQuery.Append(dataAccessLayer.PrepareUpdateQuery("ArchivedHistory", sColumnName, sColumnValue, sWhereClause));
                 // The trailing semicolon lets this statement be concatenated with other queries
                 // into a single batch.
                 sbQuery.Append(";");
@@ -223,7 +222,7 @@ namespace PrinoVex.Archiving.Engine
             // Single quotes are doubled so a path containing an apostrophe stays inside the SQL
             // string literal; a null path becomes an empty string, so the clause then matches only
             // rows whose MailBoxPath is empty.
-            sWhereClause = "MailBoxPath = '" + (qYqYvBfUGm ?? "").Replace("'", "''") + "'";
+            sWhereClause = "MailBoxPath = '" + (searchFor ?? "").Replace("'", "''") + "'";
             ColumnName = new string[] { "LastArchivedOn" };
             // Timestamp uses the same "yyyy-MM-dd HH:mm:ss" pattern as updateArchiveCount, so
             // stored dates have one format.

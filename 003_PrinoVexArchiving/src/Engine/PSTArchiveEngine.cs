@@ -11,7 +11,6 @@ using System.Reflection;
 using System.Text;
 using System.Xml;
 
-using Indexer;
 using Microsoft.Win32;
 using log4net.Config;
 using log4net;
@@ -25,7 +24,7 @@ using Lucene.Net.Documents;
 
 namespace PrinoVex.Archiving.Engine
 {
-    public partial class PSTArchiveEngine : IArchiveEngine
+    public partial class PSTArchiveEngine
     {
         public static log4net.ILog m_objLogFile;
         private Redemption.RDOSession m_objRDOSession;
@@ -49,7 +48,7 @@ namespace PrinoVex.Archiving.Engine
         private System.Xml.XmlDocument doc;
         private string batchCommand;
         private string tempPath;
-        private int i;
+        private string i;
         private int batch;
         private int fldID;
         private string attachmentString;
@@ -73,6 +72,15 @@ namespace PrinoVex.Archiving.Engine
         private StringBuilder queryColumns;
         private string prvZipPath;
         public bool IsPaused = false;
+
+        // archive run state: mailbox and mail IDs, folder cache, SQL batch, column names and values,
+        // store folders, archiving ID and item counters
+        private int FtcYIOgrY3, At1YwllcFv, l, m, n, JQTY4Xa83b, UYIYxdT44e, eKLYmWOTqP, LyiY8k5FeG, lWwYFreGTN, giqYSsvwn3;
+        private DataTable MTlYPDxmWo;
+        private StringBuilder xtGYWIqRV7;
+        private string[] ow3Y6oH0QD, hfoYfJ3d49;
+        private string TBHYZ5XkLT, PIBYJFLuDv, P2HYX6UBoT, JiJYrNZ5EL, UrgYB672ZS, j, k, exLYisfjv7, PQMYj4QBVf, rcAYaULRBo, ce0YcVvU1V;
+        private Redemption.RDOFolder sEWY0FnIhG;
 
         public PSTArchiveEngine()
         {
@@ -102,18 +110,18 @@ namespace PrinoVex.Archiving.Engine
             {
                 this.config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
                 this.searchFor = StorePath;
-                LoadPST(StorePath);
-                CheckDB();
-                GetOutlookObjects();
-                GetDefaultFolders();
+                logonPST(StorePath);
+                connectDatabase();
+                initializeLogValues();
+                createIndexFolder();
 
                 // Filter repeated folders here
-                GetMyFolders();
-                GetEmailFolders(m_RDOFolder, ArchiveFilter);
-                LogOut();
+                setArchiveFlag();
+                StoreEmails(m_RDOFolder, ArchiveFilter);
+                deleteSearchFolder();
                 PstLogoff();
 
-                DeleteIndex();
+                resetArchiveFlag();
             }
             catch (Exception ex)
             {
@@ -144,7 +152,7 @@ namespace PrinoVex.Archiving.Engine
 
             try
             {
-                CheckDB();
+                connectDatabase();
                 if (SearchFilter.ToBeSearched != "")
                 {
                     // WOrds search case: 0
@@ -155,7 +163,7 @@ namespace PrinoVex.Archiving.Engine
                     else
                     {
                         // Words search case: (from lucene.net search result) 1 or more than one word
-                        tokensToBeSearched = GetAllTokens(SearchFilter);
+                        tokensToBeSearched = cleanAndStemString(SearchFilter);
                         // Remove the '%' sign adn ''' from the TO BE SEARCHED STRING
                         for (i = 0; i < tokensToBeSearched.Length; i++)
                         {
@@ -164,7 +172,7 @@ namespace PrinoVex.Archiving.Engine
                         }
                     }
                 }
-                GetFilterString(SearchFilter, out emailFolder, out attachmentFilter);
+                includeAndExcludeFolderForSearchStore(SearchFilter, out emailFolder, out attachmentFilter);
                 // Search based on the text and dates
                 if (SearchFilter.IsFromDateSet || SearchFilter.IsToDateSet)
                 {
@@ -193,15 +201,15 @@ namespace PrinoVex.Archiving.Engine
                 {
                     if ((somestring != "") && (somestring != null))
                     {
-                        msg_retrieve = somestring + " and ( (" + GetSearchString(tokensToBeSearched, "Email.Subject", SearchFilter) + ")  or (" + GetSearchString(tokensToBeSearched, "Email.Body", SearchFilter) + ") or ("
-                                            + GetSearchString(tokensToBeSearched, "Email.[To]", SearchFilter) + ") or ("
-                                + GetSearchString(tokensToBeSearched, "Email.SenderEmailAddress", SearchFilter) + ") )  order by Email.ReceivedTime " + Order;
+                        msg_retrieve = somestring + " and ( (" + createSearchFilter(tokensToBeSearched, "Email.Subject", SearchFilter) + ")  or (" + createSearchFilter(tokensToBeSearched, "Email.Body", SearchFilter) + ") or ("
+                                            + createSearchFilter(tokensToBeSearched, "Email.[To]", SearchFilter) + ") or ("
+                                + createSearchFilter(tokensToBeSearched, "Email.SenderEmailAddress", SearchFilter) + ") )  order by Email.ReceivedTime " + Order;
                     }
                     else
                     {
-                        msg_retrieve = " ( (" + GetSearchString(tokensToBeSearched, "Email.Subject", SearchFilter) + ")  or (" + GetSearchString(tokensToBeSearched, "Email.Body", SearchFilter) + ") or ("
-                                            + GetSearchString(tokensToBeSearched, "Email.[To]", SearchFilter) + ") or ("
-                                + GetSearchString(tokensToBeSearched, "Email.SenderEmailAddress", SearchFilter) + ") )  order by Email.ReceivedTime " + Order;
+                        msg_retrieve = " ( (" + createSearchFilter(tokensToBeSearched, "Email.Subject", SearchFilter) + ")  or (" + createSearchFilter(tokensToBeSearched, "Email.Body", SearchFilter) + ") or ("
+                                            + createSearchFilter(tokensToBeSearched, "Email.[To]", SearchFilter) + ") or ("
+                                + createSearchFilter(tokensToBeSearched, "Email.SenderEmailAddress", SearchFilter) + ") )  order by Email.ReceivedTime " + Order;
                     }
                 }//when there is no text search but query search
                 else
@@ -236,7 +244,7 @@ namespace PrinoVex.Archiving.Engine
                     {
                         string emailsAttachments = null;
                         Document tempDC = null;//Pass the SearchFilter as string
-                        IndexSearcher searcher = new IndexSearcher(GetPSTIndexPath());
+                        IndexSearcher searcher = new IndexSearcher(IndexingFileLocation());
                         StandardAnalyzer analyzer = new StandardAnalyzer();
                         QueryParser parser = new QueryParser("contents", analyzer);
                         string FileNameSearchQuery = " OR (FileName:" + SearchFilter.ToBeSearched + ")";
@@ -346,7 +354,7 @@ namespace PrinoVex.Archiving.Engine
         {
             try
             {
-                CheckDB();
+                connectDatabase();
                 return dataAccessLayer.ReadRecord(tableName, fields, filter);
             }
             catch (Exception ex)
@@ -360,7 +368,7 @@ namespace PrinoVex.Archiving.Engine
         {
             try
             {
-                CheckDB();
+                connectDatabase();
                 return dataAccessLayer.ExecuteQuery(batchQuery);
             }
             catch (Exception ex)
@@ -374,7 +382,7 @@ namespace PrinoVex.Archiving.Engine
         {
             try
             {
-                CheckDB();
+                connectDatabase();
                 return dataAccessLayer.UpdateRecord(tableName, fields, data, id);
             }
             catch (Exception ex)
@@ -389,8 +397,8 @@ namespace PrinoVex.Archiving.Engine
             bool rValue = false;
             try
             {
-                CheckDB();
-                data[0] = FindHighestEmailID().ToString();
+                connectDatabase();
+                data[0] = generateNewID().ToString();
                 rValue = dataAccessLayer.CreateRecord(tableName, fields, data);
             }
             catch (Exception ex)
@@ -405,7 +413,7 @@ namespace PrinoVex.Archiving.Engine
         {
             try
             {
-                CheckDB();
+                connectDatabase();
                 return dataAccessLayer.DeleteRecord(tableName, id);
             }
             catch (Exception ex)
@@ -419,7 +427,7 @@ namespace PrinoVex.Archiving.Engine
         {
             try
             {
-                CheckDB();
+                connectDatabase();
                 dataAccessLayer.InitialiseDataBase();
             }
             catch (Exception ex)
@@ -534,7 +542,7 @@ namespace PrinoVex.Archiving.Engine
             try
             {
                 m_RDOFolder = ((Redemption.IRDOPstStore)m_RDOPstStore).IPMRootFolder;
-                folderPath = WalkDirectoryTree(m_RDOFolder, msgFilePath, folderPath);
+                folderPath = exportAsPstDefination(m_RDOFolder, msgFilePath, folderPath);
             }
             catch (Exception ex)
             {
@@ -589,6 +597,23 @@ namespace PrinoVex.Archiving.Engine
                 m_objLogFile.Error(DateTime.Now.ToString() + "PSTArchiveEngine    ->  SearchStore    ->  " + ex.StackTrace + System.Environment.NewLine + ex.Message);
                 throw ex;
             }
+        }
+
+        /// <summary>
+        /// Opens (creates) the new PST and builds the mailbox's folder tree in it
+        /// </summary>
+        private void AddPSTFile(string pstPath, string storeName)
+        {
+            logonPST(pstPath);
+            addOtherFolders();
+        }
+
+        /// <summary>
+        /// Removes the search folder that the logon made in the new PST; the store stays open for ExportAsPst
+        /// </summary>
+        private void DefaultStoreLogoff()
+        {
+            deleteSearchFolder();
         }
     }// public class PSTArchiveEngine
 }// namespace Engine

@@ -8,11 +8,10 @@ using System.Data;
 using System.IO;
 using System.Management;
 using System.Xml;
-using PrinoVex.ArchivingEngine;
 
 namespace PrinoVex.Archiving.Engine
 {
-    public partial class PSTArchiveEngine : IArchivingEngine 
+    public partial class PSTArchiveEngine
     {
         public void CreateFolderTable(string profilePath, string[] mailboxFields, string[] mailboxData)
         {
@@ -29,36 +28,36 @@ namespace PrinoVex.Archiving.Engine
                 string[] folderData;
                 XmlNodeList folderCols = null;
                 string storeName;
-                qYqYvBfUGm = profilePath;
-                q("Folder", out folderFields, out folderData, out folderCols);
-                LFe0bxeD8(qYqYvBfUGm);
-                xXB9d1EVh();
+                searchFor = profilePath;
+                getFields("Folder", out folderFields, out folderData, out folderCols);
+                logonPST(searchFor);
+                connectDatabase();
                 // The mailbox ID is written into mailboxData here, so the MailBox record created
                 // at the end carries the same ID that every folder row references.
-                mailboxData[0] = bscQSAaPx().ToString();
+                mailboxData[0] = generateNewID().ToString();
                 FtcYIOgrY3 = Convert.ToInt32(mailboxData[0]);
-                storeName = VYtYehTqTp.Stores.DefaultStore.Name;
+                storeName = m_objRDOSession.Stores.DefaultStore.Name;
                 // The store root takes the next ID after the mailbox ID and is given parent 0 and
                 // item type 0.
-                HoYYyZHrhO = bscQSAaPx();
+                fldID = generateNewID();
                 // The name is escaped before it goes into the path, so a store named O'Neil is
                 // stored as O''Neil with the path \\O''Neil.
                 storeName = EscapeFolderPath(storeName);
-                string[] data = { HoYYyZHrhO.ToString(), storeName, "0", FtcYIOgrY3.ToString(), "0", @"\\" + storeName };
-                if (!store.Contains(HoYYyZHrhO.ToString()))
+                string[] data = { fldID.ToString(), storeName, "0", FtcYIOgrY3.ToString(), "0", @"\\" + storeName };
+                if (!store.Contains(fldID.ToString()))
                 {
-                    store.Add(HoYYyZHrhO.ToString(), storeName);
+                    store.Add(fldID.ToString(), storeName);
                 }
                 str.Append(InsertFolderRecord(folderFields, folderCols, data));
                 str.Append(";");
                 // Only the subtree under the IPM root is copied; folders outside it never receive
                 // a Folder row.
-                RDOFolder2 rootFolder = (RDOFolder2)xBKY3xn7vH.IPMRootFolder;
+                RDOFolder2 rootFolder = (RDOFolder2)m_RDOPstStore.IPMRootFolder;
                 CreateFolderEntry(rootFolder, folderFields, folderCols, str, store);
                 // The folder rows are written before the MailBox row. If any step throws, neither
                 // is written, because the batch is only run after the full walk succeeds.
-                lNkYDMmXKp.ExecuteQuery((str));
-                lNkYDMmXKp.CreateRecord("MailBox", mailboxFields, mailboxData);
+                dataAccessLayer.ExecuteQuery((str));
+                dataAccessLayer.CreateRecord("MailBox", mailboxFields, mailboxData);
             }
             catch (Exception e)
             {
@@ -84,15 +83,15 @@ namespace PrinoVex.Archiving.Engine
                     // two folders called Archive, GetParentFolderId returns whichever entry the
                     // Hashtable yields first, so a child may be linked to the wrong one.
                     string parent = ((RDOFolder)subFolder.Parent).Name.ToString();
-                    HoYYyZHrhO = bscQSAaPx();
+                    fldID = generateNewID();
                     // The check stops a duplicate key from making Hashtable.Add throw. If the ID
                     // generator repeats a value, the folder keeps the earlier name in the map.
-                    if (!store.Contains(HoYYyZHrhO.ToString()))
+                    if (!store.Contains(fldID.ToString()))
                     {
-                        store.Add(HoYYyZHrhO.ToString(), name);
+                        store.Add(fldID.ToString(), name);
                     }
                     folderPath = EscapeFolderPath((subFolder).FolderPath);
-                    string[] data = { HoYYyZHrhO.ToString(), EscapeFolderPath(name), GetParentFolderId(store, parent).ToString(), FtcYIOgrY3.ToString(), (subFolder).DefaultItemType.ToString(), folderPath };
+                    string[] data = { fldID.ToString(), EscapeFolderPath(name), GetParentFolderId(store, parent).ToString(), FtcYIOgrY3.ToString(), (subFolder).DefaultItemType.ToString(), folderPath };
                     folderData.Append(InsertFolderRecord(folderFields, folderCols, data));
                     folderData.Append(";");
                     if ((subFolder).Folders.Count > 0)
@@ -144,7 +143,7 @@ namespace PrinoVex.Archiving.Engine
                     folderFields[i3] = node.InnerText;
                     i3++;
                 }
-                return lNkYDMmXKp.PrepareInsertQuery("Folder", folderFields, data);
+                return dataAccessLayer.PrepareInsertQuery("Folder", folderFields, data);
             }
             catch (Exception e)
             {
@@ -190,11 +189,11 @@ namespace PrinoVex.Archiving.Engine
                 // Quotes are doubled here because callers pass the raw path. A path that was
                 // already escaped would be doubled twice.
                 string folderConditions = "FolderPath ='" + currentFolderPath.Replace("'", "''") + "' and MailBoxID =" + FtcYIOgrY3;
-                QV7Y7M4MG4 = lNkYDMmXKp.ReadRecord("Folder", fields, folderConditions);
-                jpEYK2lBsp = QV7Y7M4MG4.Tables[0];
+                data_set = dataAccessLayer.ReadRecord("Folder", fields, folderConditions);
+                data_table = data_set.Tables[0];
                 // When several rows match, the last row's ID is kept. When none match, the method
                 // returns 0.
-                foreach (DataRow dataRow in jpEYK2lBsp.Rows)
+                foreach (DataRow dataRow in data_table.Rows)
                 {
                     parentFolderID = Convert.ToInt32(dataRow[0].ToString());
                 }
@@ -214,9 +213,9 @@ namespace PrinoVex.Archiving.Engine
             xtGYWIqRV7 = new StringBuilder();
             try
             {
-                string exchangeSchema = WyAYkuojI1.AppSettings.Settings["ArchivingType"].Value.ToString();
-                PIBYJFLuDv = WyAYkuojI1.AppSettings.Settings["AttachmentPath"].Value.ToString();
-                TBHYZ5XkLT = WyAYkuojI1.AppSettings.Settings["MailStore"].Value.ToString();
+                string exchangeSchema = config.AppSettings.Settings["ArchivingType"].Value.ToString();
+                PIBYJFLuDv = config.AppSettings.Settings["AttachmentPath"].Value.ToString();
+                TBHYZ5XkLT = config.AppSettings.Settings["MailStore"].Value.ToString();
 
                 string mailStorePath = TBHYZ5XkLT;
                 Directory.CreateDirectory(PIBYJFLuDv);
@@ -246,11 +245,11 @@ namespace PrinoVex.Archiving.Engine
                 // SearchFolderArchiveFilter writes to them only in this same mode.
                 if (exchangeSchema.ToUpper() == "BACKUP")
                 {
-                    P2HYX6UBoT = WyAYkuojI1.AppSettings.Settings["ContactStore"].Value.ToString();
-                    JiJYrNZ5EL = WyAYkuojI1.AppSettings.Settings["CalenderStore"].Value.ToString();
-                    UrgYB672ZS = WyAYkuojI1.AppSettings.Settings["NotesStore"].Value.ToString();
-                    i = WyAYkuojI1.AppSettings.Settings["TaskStore"].Value.ToString();
-                    j = WyAYkuojI1.AppSettings.Settings["JournalStore"].Value.ToString();
+                    P2HYX6UBoT = config.AppSettings.Settings["ContactStore"].Value.ToString();
+                    JiJYrNZ5EL = config.AppSettings.Settings["CalenderStore"].Value.ToString();
+                    UrgYB672ZS = config.AppSettings.Settings["NotesStore"].Value.ToString();
+                    i = config.AppSettings.Settings["TaskStore"].Value.ToString();
+                    j = config.AppSettings.Settings["JournalStore"].Value.ToString();
 
                     Directory.CreateDirectory(P2HYX6UBoT);
                     Directory.CreateDirectory(JiJYrNZ5EL);
@@ -269,7 +268,7 @@ namespace PrinoVex.Archiving.Engine
                 // them.
                 if (xtGYWIqRV7.ToString() != "" && xtGYWIqRV7.ToString() != null)
                 {
-                    lNkYDMmXKp.ExecuteQuery(xtGYWIqRV7);
+                    dataAccessLayer.ExecuteQuery(xtGYWIqRV7);
                 }
                 xtGYWIqRV7 = new StringBuilder();
                 SearchFolderArchiveFilter(oFilterArchive);
@@ -280,8 +279,8 @@ namespace PrinoVex.Archiving.Engine
                     string conditions = "MailboxID    =   " + FtcYIOgrY3.ToString();
                     string[] columns = { "Status" };
                     string[] data = { "Pause" };
-                    xXB9d1EVh();
-                    lNkYDMmXKp.UpdateRecord("MailBox", columns, data, conditions);
+                    connectDatabase();
+                    dataAccessLayer.UpdateRecord("MailBox", columns, data, conditions);
                     FileInfo fileInfo = new FileInfo(System.AppDomain.CurrentDomain.BaseDirectory + "\\ArchivingOn.txt");
                     if (fileInfo.Exists)
                     {
@@ -306,21 +305,21 @@ namespace PrinoVex.Archiving.Engine
            string isFolder = "";
         try
         {
-                RDOFolder deletedItemsFldr = xBKY3xn7vH.GetDefaultFolder(rdoDefaultFolders.olFolderDeletedItems);
+                RDOFolder deletedItemsFldr = m_RDOPstStore.GetDefaultFolder(rdoDefaultFolders.olFolderDeletedItems);
                 if (oFilterArchive.IsExcludeFolderSet)
                 {
                     if (!IsExcludeFolder((RDOFolder2)rootFolder, oFilterArchive))
-                        nWQYHvqKWf.SearchContainers.Add((RDOFolder2)rootFolder);
+                        searchFolder.SearchContainers.Add((RDOFolder2)rootFolder);
 
                     foreach (RDOFolder recFolder in rootFolder.Folders)
                     {
                         // Entry IDs are compared through the session rather than as strings,
                         // because the same folder can have different entry ID strings.
-                        if (xBKY3xn7vH.CompareEntryIDs(deletedItemsFldr.EntryID, recFolder.EntryID))
+                        if (m_RDOPstStore.CompareEntryIDs(deletedItemsFldr.EntryID, recFolder.EntryID))
                             continue;
 
                         if (!IsExcludeFolder((RDOFolder2)recFolder, oFilterArchive))
-                            nWQYHvqKWf.SearchContainers.Add(recFolder);
+                            searchFolder.SearchContainers.Add(recFolder);
 
                          isFolder  = GetFolderIDIntoDataTable((RDOFolder2)recFolder);
                          if (isFolder != "" && isFolder != null)
@@ -334,13 +333,13 @@ namespace PrinoVex.Archiving.Engine
                 }
                 else
                 {
-                    nWQYHvqKWf.SearchContainers.Add((RDOFolder2)rootFolder);
+                    searchFolder.SearchContainers.Add((RDOFolder2)rootFolder);
                     foreach (RDOFolder recFolder in rootFolder.Folders)
                     {
-                        if (xBKY3xn7vH.CompareEntryIDs(deletedItemsFldr.EntryID, recFolder.EntryID))
+                        if (m_RDOPstStore.CompareEntryIDs(deletedItemsFldr.EntryID, recFolder.EntryID))
                             continue;
 
-                        nWQYHvqKWf.SearchContainers.Add(recFolder);
+                        searchFolder.SearchContainers.Add(recFolder);
                         isFolder = GetFolderIDIntoDataTable((RDOFolder2)recFolder);
                         if (isFolder != "" && isFolder != null)
                             xtGYWIqRV7.Append(isFolder);
@@ -405,18 +404,18 @@ namespace PrinoVex.Archiving.Engine
                 {
                     foldersRows = foundRows[i5];
                     check = true;
-                    // On a match, the found ID is left in the shared field HoYYyZHrhO for later
+                    // On a match, the found ID is left in the shared field fldID for later
                     // code to use.
-                    HoYYyZHrhO = Convert.ToInt32(foldersRows["FolderID"].ToString());
+                    fldID = Convert.ToInt32(foldersRows["FolderID"].ToString());
                 }
 
-                // For a new folder, PXulcanqH builds the insert and is expected to set HoYYyZHrhO
+                // For a new folder, PXulcanqH builds the insert and is expected to set fldID
                 // before the row is cached. The cached row keeps the unescaped path, so a later
                 // Select with an escaped quote will still match it.
                 if (!check) {
-                    sbFolderInsert.Append(PXulcanqH(folder_path));
+                    sbFolderInsert.Append(configureRootFolder(folder_path));
                     DataRow foldersDetials = MTlYPDxmWo.NewRow();
-                    foldersDetials["FolderID"] = HoYYyZHrhO;
+                    foldersDetials["FolderID"] = fldID;
                     foldersDetials["FolderPath"] = folder.FolderPath.ToString();
                     MTlYPDxmWo.Rows.Add(foldersDetials);
             } 
@@ -434,9 +433,9 @@ namespace PrinoVex.Archiving.Engine
             try
             {
                 String[] fields = { "FolderID", "FolderPath" };
-                QV7Y7M4MG4 = lNkYDMmXKp.ReadRecord("Folder", fields, "MailBoxID = " + FtcYIOgrY3);
-                jpEYK2lBsp = QV7Y7M4MG4.Tables[0];
-                return jpEYK2lBsp;
+                data_set = dataAccessLayer.ReadRecord("Folder", fields, "MailBoxID = " + FtcYIOgrY3);
+                data_table = data_set.Tables[0];
+                return data_table;
 
             }
             catch (Exception e)
@@ -466,14 +465,14 @@ namespace PrinoVex.Archiving.Engine
 
             try
             {
-                string exchangeSchema = WyAYkuojI1.AppSettings.Settings["ArchivingType"].Value.ToString();
+                string exchangeSchema = config.AppSettings.Settings["ArchivingType"].Value.ToString();
 
                 // BatchDuration is a number of days for each mail batch on the first run. A value
                 // of 0 or less stops the loop only after a batch that reaches past the To date.
-                toDate_partition_days = Convert.ToInt32(WyAYkuojI1.AppSettings.Settings["BatchDuration"].Value.ToString());
+                toDate_partition_days = Convert.ToInt32(config.AppSettings.Settings["BatchDuration"].Value.ToString());
 
                 strFilterReceivingTime = "ReceivedTime";
-                strFilterMessageClass = WyAYkuojI1.AppSettings.Settings["MailMessageClass"].Value.ToString();
+                strFilterMessageClass = config.AppSettings.Settings["MailMessageClass"].Value.ToString();
                 objFilter.To = Convert.ToDateTime(objFilter.To).ToString("yyyy-MM-dd HH:mm:ss");
                 String sharepntoDate = objFilter.To;
 
@@ -490,21 +489,21 @@ namespace PrinoVex.Archiving.Engine
                     {
                         return;
                     }
-                    p(sFromDate, sharepntoDate, strFilterMessageClass, strFilterReceivingTime);
-                    x6UYnceaBC(objFilter);
+                    archiveByFilter(sFromDate, sharepntoDate, strFilterMessageClass, strFilterReceivingTime);
+                    createArchivedStatus(objFilter);
                     if (IsPaused)
                     {
                         return;
                     }
-                    HZxtOvt3t(objFilter, (RDOFolder)nWQYHvqKWf);
+                    saveMail(objFilter, (RDOFolder)searchFolder);
                 
                 }
                 else
                 {
-                    lastArchiveDate = WyAYkuojI1.AppSettings.Settings["ArchiveBaseDate"].Value.ToString();
+                    lastArchiveDate = config.AppSettings.Settings["ArchiveBaseDate"].Value.ToString();
 
                     objFilter.From = DateTime.Parse(lastArchiveDate).ToString("yyyy-MM-dd HH:mm:ss");
-                    x6UYnceaBC(objFilter);
+                    createArchivedStatus(objFilter);
                     while (true)
                     {
                         // Each batch covers the range from lastArchiveDate to lastArchiveDate plus
@@ -523,13 +522,13 @@ namespace PrinoVex.Archiving.Engine
                         {
                             return;
                         }
-                        p(lastArchiveDate, tempdot, strFilterMessageClass, strFilterReceivingTime);
+                        archiveByFilter(lastArchiveDate, tempdot, strFilterMessageClass, strFilterReceivingTime);
                         if (IsPaused)
                         {
                             return;
                         }
 
-                        HZxtOvt3t(objFilter, (RDOFolder)nWQYHvqKWf);
+                        saveMail(objFilter, (RDOFolder)searchFolder);
 
                         // The next batch starts at the end of this one, so consecutive ranges
                         // share a boundary instant.
@@ -557,54 +556,54 @@ namespace PrinoVex.Archiving.Engine
                     {
                         sFromDate = DateTime.Parse(ServerLastTimeContact).ToString("yyyy-MM-dd HH:mm:ss");
                     }
-                    strFilterMessageClass = WyAYkuojI1.AppSettings.Settings["ContactMessageClass"].Value.ToString();
-                    p(sFromDate, sharepntoDate, strFilterMessageClass, strFilterReceivingTime);
-                    YALSAi61W(objFilter, (RDOFolder)nWQYHvqKWf);
+                    strFilterMessageClass = config.AppSettings.Settings["ContactMessageClass"].Value.ToString();
+                    archiveByFilter(sFromDate, sharepntoDate, strFilterMessageClass, strFilterReceivingTime);
+                    archiveContacts(objFilter, (RDOFolder)searchFolder);
 
                     ServerLastTimeDistributionList = GetLastReceivedOrModifiedTime(strFilterReceivingTime, "DistributionList");
                     if (ServerLastTime != "")
                     {
                         sFromDate = DateTime.Parse(ServerLastTimeDistributionList).ToString("yyyy-MM-dd HH:mm:ss");
                     }
-                    strFilterMessageClass = WyAYkuojI1.AppSettings.Settings["DistributionListMessageClass"].Value.ToString();
-                    p(sFromDate, sharepntoDate, strFilterMessageClass, strFilterReceivingTime);
-                    l3wyQ6mgc(objFilter, (RDOFolder)nWQYHvqKWf);
+                    strFilterMessageClass = config.AppSettings.Settings["DistributionListMessageClass"].Value.ToString();
+                    archiveByFilter(sFromDate, sharepntoDate, strFilterMessageClass, strFilterReceivingTime);
+                    archiveDistributionList(objFilter, (RDOFolder)searchFolder);
 
                     ServerLastTimeTasks = GetLastReceivedOrModifiedTime(strFilterReceivingTime, "Tasks");
                     if (ServerLastTime != "")
                     {
                         sFromDate = DateTime.Parse(ServerLastTimeTasks).ToString("yyyy-MM-dd HH:mm:ss");
                     }
-                    strFilterMessageClass = WyAYkuojI1.AppSettings.Settings["TaskMessageClass"].Value.ToString();
-                    p(sFromDate, sharepntoDate, strFilterMessageClass, strFilterReceivingTime);
-                    deQEsmGL9(objFilter, (RDOFolder)nWQYHvqKWf);
+                    strFilterMessageClass = config.AppSettings.Settings["TaskMessageClass"].Value.ToString();
+                    archiveByFilter(sFromDate, sharepntoDate, strFilterMessageClass, strFilterReceivingTime);
+                    archiveTasks(objFilter, (RDOFolder)searchFolder);
 
                     ServerLastTimeNotes = GetLastReceivedOrModifiedTime(strFilterReceivingTime, "Notes");
                     if (ServerLastTime != "")
                     {
                         sFromDate = DateTime.Parse(ServerLastTimeNotes).ToString("yyyy-MM-dd HH:mm:ss");
                     }
-                    strFilterMessageClass = WyAYkuojI1.AppSettings.Settings["NoteMessageClass"].Value.ToString();
-                    p(sFromDate, sharepntoDate, strFilterMessageClass, strFilterReceivingTime);
-                    jGX80c426(objFilter, (RDOFolder)nWQYHvqKWf);
+                    strFilterMessageClass = config.AppSettings.Settings["NoteMessageClass"].Value.ToString();
+                    archiveByFilter(sFromDate, sharepntoDate, strFilterMessageClass, strFilterReceivingTime);
+                    archiveNotes(objFilter, (RDOFolder)searchFolder);
 
                     ServerLastTimeCalender = GetLastReceivedOrModifiedTime(strFilterReceivingTime, "Calender");
                     if (ServerLastTime != "")
                     {
                         sFromDate = DateTime.Parse(ServerLastTimeCalender).ToString("yyyy-MM-dd HH:mm:ss");
                     }
-                    strFilterMessageClass = WyAYkuojI1.AppSettings.Settings["CalendarMessageClass"].Value.ToString();
-                    p(sFromDate, sharepntoDate, strFilterMessageClass, strFilterReceivingTime);
-                    dAfxUSbtE(objFilter, (RDOFolder)nWQYHvqKWf);
+                    strFilterMessageClass = config.AppSettings.Settings["CalendarMessageClass"].Value.ToString();
+                    archiveByFilter(sFromDate, sharepntoDate, strFilterMessageClass, strFilterReceivingTime);
+                    archiveCalender(objFilter, (RDOFolder)searchFolder);
 
                     ServerLastTimeJournal = GetLastReceivedOrModifiedTime(strFilterReceivingTime, "Journal");
                     if (ServerLastTime != "")
                     {
                         sFromDate = DateTime.Parse(ServerLastTimeJournal).ToString("yyyy-MM-dd HH:mm:ss");
                     }
-                    strFilterMessageClass = WyAYkuojI1.AppSettings.Settings["JournalMessageClass"].Value.ToString();
-                    p(sFromDate, sharepntoDate, strFilterMessageClass, strFilterReceivingTime);
-                    KH7jXkACM(objFilter, (RDOFolder)nWQYHvqKWf);
+                    strFilterMessageClass = config.AppSettings.Settings["JournalMessageClass"].Value.ToString();
+                    archiveByFilter(sFromDate, sharepntoDate, strFilterMessageClass, strFilterReceivingTime);
+                    archiveJournal(objFilter, (RDOFolder)searchFolder);
                 }
             }
             catch (Exception e)
