@@ -29,9 +29,9 @@ namespace PrinoVex.Archiving.Engine
                 XmlNodeList folderCols = null;
                 string storeName;
                 searchFor = profilePath;
+                connectDatabase();
                 getFields("Folder", out folderFields, out folderData, out folderCols);
                 logonPST(searchFor);
-                connectDatabase();
                 // The mailbox ID is written into mailboxData here, so the MailBox record created
                 // at the end carries the same ID that every folder row references.
                 mailboxData[0] = generateNewID().ToString();
