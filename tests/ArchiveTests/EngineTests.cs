@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Text;
 using PrinoVex.Archiving;
 using PrinoVex.Archiving.Engine;
 using Xunit;
@@ -10,34 +11,261 @@ namespace ArchiveTests
 {
     public class EngineTests
     {
-        static Filter ArchiveFilter(PSTArchiveEngine engine, string frequency = "7 days")
+        static readonly string Flag = Path.Combine(Workspace.Bin, "ArchivingOn.txt");
+
+        static Filter ArchiveFilter(string to = null)
         {
             Filter filter = new Filter();
-            filter.To = engine.GetToDate(frequency);
+            filter.To = to ?? new PSTArchiveEngine().GetToDate("7 days");
             return filter;
         }
 
+        static string[] Subjects()
+        {
+            return Workspace.Query("Email", null, "Subject").Rows.Cast<DataRow>().Select(r => r[0].ToString()).OrderBy(s => s).ToArray();
+        }
+
+        static void AddMail(string folder, string file, string subject, string received)
+        {
+            File.WriteAllText(Path.Combine(folder, file), "MessageClass: IPM.Note\nSubject: " + subject + "\nSenderEmailAddress: dan@example.com\nTo: owner@example.com\nReceivedTime: " + received + "\n\n== Body ==\nwalnut harvest\n");
+        }
+
         [Fact]
-        public void ArchiveStoreArchivesMailsAttachmentsAndIndex()
+        public void ArchiveStoreArchivesMailsAttachmentsItemsAndIndex()
         {
             using (Workspace ws = new Workspace())
             {
                 ws.Register();
                 PSTArchiveEngine engine = new PSTArchiveEngine();
-                engine.ArchiveStore(ws.StorePath, ArchiveFilter(engine));
+                engine.ArchiveStore(ws.StorePath, ArchiveFilter());
 
-                DataTable mails = Workspace.Query("Email INNER JOIN Folder ON Email.FolderID = Folder.FolderID", null, "Email.EmailID", "Email.Subject", "Folder.FolderName");
-                string[] subjects = mails.Rows.Cast<DataRow>().Select(r => r["Subject"].ToString()).OrderBy(s => s).ToArray();
-                Assert.Equal(new[] { "Field trip report", "Quarterly budget review", "Re: Quarterly budget review" }, subjects);
-                Assert.Single(Workspace.Query("Attachments", null, "AttachmentID", "FileName").Rows);
-                foreach (DataRow row in mails.Rows)
-                    Assert.True(File.Exists("Store/Mail/" + row["EmailID"] + "_mail.msg"));
-                Assert.False(File.Exists(Path.Combine(Workspace.Bin, "ArchivingOn.txt")));
+                Assert.Equal(new[] { "Field trip report", "Quarterly budget review", "Re: Quarterly budget review" }, Subjects());
+                foreach (DataRow row in Workspace.Query("Email", null, "EmailID").Rows)
+                    Assert.True(File.Exists("Store/Mail/" + row[0] + "_mail.msg"));
+                DataRow attachment = Workspace.Query("Attachments", null, "AttachmentID", "FileName").Rows.Cast<DataRow>().Single();
+                Assert.Equal("trip-notes.txt", attachment["FileName"]);
+                Assert.Empty(Directory.GetFiles("Store/Attachments"));
+                foreach (string table in new[] { "Contact", "DistributionList", "Calender", "Notes", "Tasks", "Journal" })
+                    Assert.Single(Workspace.Query(table, null, "EntryID").Rows);
+                Assert.Equal(2, Directory.GetFiles("Store/Contact").Length);
+                Assert.Single(Directory.GetFiles("Store/Journal"));
+                DataRow history = Workspace.Query("ArchivedHistory", null, "EmailCount", "AttachmentCount").Rows.Cast<DataRow>().Single();
+                Assert.Equal("3", history["EmailCount"].ToString());
+                Assert.NotEqual("", Workspace.Query("MailBox", null, "LastArchivedOn").Rows[0][0].ToString());
+                Assert.False(File.Exists(Flag));
 
-                Filter search = new Filter { ToBeSearched = "zanzibarquokka" };
-                DataTable found = engine.SearchStore(search, SortOrder.asc, "", "");
-                DataRow hit = Assert.Single(found.Rows.Cast<DataRow>());
+                DataTable found = engine.SearchStore(new Filter { ToBeSearched = "zanzibarquokka" }, SortOrder.asc, "", "");
+                DataRow hit = found.Rows.Cast<DataRow>().Single();
                 Assert.Equal("Field trip report", hit["Subject"]);
+                Assert.Equal(attachment["AttachmentID"] + ",", hit["emailFromAttachment"]);
+            }
+        }
+
+        [Fact]
+        public void SecondRunAddsOnlyNewMailAndBatchesStopAtTheToDate()
+        {
+            using (Workspace ws = new Workspace())
+            {
+                ws.Register();
+                new PSTArchiveEngine().ArchiveStore(ws.StorePath, ArchiveFilter("2025-04-01 00:00:00"));
+                Assert.Equal(new[] { "Quarterly budget review", "Re: Quarterly budget review" }, Subjects());
+
+                AddMail(Path.Combine(ws.StorePath, "Inbox"), "new.txt", "Walnut order", "2025-11-03 08:00:00");
+                new PSTArchiveEngine().ArchiveStore(ws.StorePath, ArchiveFilter());
+                Assert.Equal(new[] { "Field trip report", "Quarterly budget review", "Re: Quarterly budget review", "Walnut order" }, Subjects());
+                Assert.Equal(2, Workspace.Query("ArchivedHistory", null, "ArchivingID").Rows.Count);
+            }
+        }
+
+        [Fact]
+        public void ExcludedFolderIsLeftOutAndDeleteMailEmptiesTheStore()
+        {
+            using (Workspace ws = new Workspace())
+            {
+                ws.Register(deleteMail: "True");
+                Filter filter = ArchiveFilter();
+                filter.AddExcludeFolder(@"\\Mailbox\Sent Items");
+                new PSTArchiveEngine().ArchiveStore(ws.StorePath, filter);
+
+                Assert.Equal(new[] { "Field trip report", "Quarterly budget review" }, Subjects());
+                Assert.Empty(Directory.GetFiles(Path.Combine(ws.StorePath, "Inbox"), "*.txt"));
+                Assert.Single(Directory.GetFiles(Path.Combine(ws.StorePath, "Sent Items"), "*.txt"));
+            }
+        }
+
+        [Fact]
+        public void PauseStopsTheRunAndFailureRemovesTheFlag()
+        {
+            using (Workspace ws = new Workspace())
+            {
+                ws.Register();
+                PSTArchiveEngine engine = new PSTArchiveEngine { IsPaused = true };
+                engine.ArchiveStore(ws.StorePath, ArchiveFilter());
+                Assert.Empty(Subjects());
+                Assert.Equal("Pause", Workspace.Query("MailBox", null, "Status").Rows[0][0]);
+                Assert.False(File.Exists(Flag));
+
+                File.WriteAllText(Flag, "");
+                Assert.ThrowsAny<Exception>(() => new PSTArchiveEngine().ArchiveStore(Path.Combine(ws.Folder, "Unregistered"), ArchiveFilter()));
+                Assert.False(File.Exists(Flag));
+            }
+        }
+
+        [Fact]
+        public void FolderWithQuoteIsRegisteredAndArchived()
+        {
+            using (Workspace ws = new Workspace())
+            {
+                string folder = Path.Combine(ws.StorePath, "O'Neil");
+                Directory.CreateDirectory(folder);
+                AddMail(folder, "a.txt", "From O'Neil", "2025-08-01 10:00:00");
+                ws.Register();
+                new PSTArchiveEngine().ArchiveStore(ws.StorePath, ArchiveFilter());
+
+                DataTable row = Workspace.Query("Email INNER JOIN Folder ON Email.FolderID = Folder.FolderID", "Email.Subject = 'From O''Neil'", "Folder.FolderName");
+                Assert.Equal("O'Neil", row.Rows.Cast<DataRow>().Single()[0]);
+            }
+        }
+
+        [Fact]
+        public void SearchMatchesWordsDatesAndFoldersInOrder()
+        {
+            using (Workspace ws = new Workspace())
+            {
+                ws.Register();
+                PSTArchiveEngine engine = new PSTArchiveEngine();
+                engine.ArchiveStore(ws.StorePath, ArchiveFilter());
+                Func<Filter, SortOrder, string[]> search = (f, o) =>
+                    engine.SearchStore(f, o, "", "").Rows.Cast<DataRow>().Select(r => r["Subject"].ToString()).ToArray();
+
+                // subject, body (stemmed), To and sender
+                Assert.Equal(2, search(new Filter { ToBeSearched = "budgets" }, SortOrder.asc).Length);
+                Assert.Equal(new[] { "Field trip report" }, search(new Filter { ToBeSearched = "photos" }, SortOrder.asc));
+                Assert.Equal(new[] { "Re: Quarterly budget review" }, search(new Filter { ToBeSearched = "alice.walker@example.com" }, SortOrder.asc).Where(s => s.StartsWith("Re")).ToArray());
+                Assert.Equal(new[] { "Field trip report" }, search(new Filter { ToBeSearched = "bob.marsh" }, SortOrder.asc));
+                Assert.Null(engine.SearchStore(new Filter { ToBeSearched = "%" }, SortOrder.asc, "", ""));
+
+                Filter all = new Filter { ToBeSearched = "" };
+                Assert.Equal(new[] { "Field trip report", "Re: Quarterly budget review", "Quarterly budget review" }, search(all, SortOrder.desc));
+                Filter march = new Filter { ToBeSearched = "" };
+                march.SetFromDate("2025-03-01 00:00:00");
+                march.SetToDate("2025-04-01 00:00:00");
+                Assert.Equal(new[] { "Quarterly budget review", "Re: Quarterly budget review" }, search(march, SortOrder.asc));
+
+                Filter included = new Filter { ToBeSearched = "budget" };
+                included.AddIncludeFolder(@"\\Mailbox\Sent Items");
+                included.AddExcludeFolder(@"\\Mailbox\Sent Items");
+                Assert.Equal(new[] { "Re: Quarterly budget review" }, search(included, SortOrder.asc));
+                Filter excluded = new Filter { ToBeSearched = "budget" };
+                excluded.AddExcludeFolder(@"\\Mailbox\Sent Items");
+                Assert.Equal(new[] { "Quarterly budget review" }, search(excluded, SortOrder.asc));
+            }
+        }
+
+        [Fact]
+        public void RegisterAndAddFoldersLinkEachFolderToItsParent()
+        {
+            using (Workspace ws = new Workspace())
+            {
+                string mailboxId = ws.Register();
+                DataTable mailbox = Workspace.Query("MailBox", null, "MailboxID", "LastArchivedOn");
+                Assert.Equal(mailboxId, mailbox.Rows[0]["MailboxID"].ToString());
+                Func<string, DataRow> folder = path => Workspace.Query("Folder", "FolderPath = '" + path + "'", "FolderID", "ParentFolderID", "MailboxID").Rows.Cast<DataRow>().Single();
+                DataRow root = folder(@"\\Mailbox");
+                Assert.Equal("0", root["ParentFolderID"].ToString());
+                Assert.Equal(root["FolderID"].ToString(), folder(@"\\Mailbox\Inbox")["ParentFolderID"].ToString());
+                Assert.Equal(mailboxId, folder(@"\\Mailbox\Inbox")["MailboxID"].ToString());
+
+                Directory.CreateDirectory(Path.Combine(ws.StorePath, "Inbox", "Projects"));
+                Assert.True(new PSTArchiveEngine().OpenPSTAndAddFolder(@"\\Mailbox\Inbox\Projects", ws.StorePath));
+                Assert.Equal(folder(@"\\Mailbox\Inbox")["FolderID"].ToString(), folder(@"\\Mailbox\Inbox\Projects")["ParentFolderID"].ToString());
+                Assert.Equal("Mailbox", new PSTArchiveEngine().pstTreeViewRootFolder(ws.StorePath));
+            }
+        }
+
+        [Fact]
+        public void ScheduleListsMailboxesByTheirArchivedTime()
+        {
+            using (Workspace ws = new Workspace())
+            {
+                ws.Register();
+                PSTArchiveEngine engine = new PSTArchiveEngine();
+                Assert.Single(engine.GetEmptyMailboxList().Rows);
+                Assert.Equal(DateTime.Now.AddDays(-7).ToString("yyyy-MM-dd"), engine.GetToDate("7 days").Substring(0, 10));
+                Assert.Equal("2026-01-25 10:00:00", engine.GetFromDate("2026-02-01 10:00:00", "7 days"));
+
+                engine.ArchiveStore(ws.StorePath, ArchiveFilter());
+                Assert.Empty(engine.GetEmptyMailboxList().Rows);
+                string due = "datetime(mailbox.LastArchivedOn , mailbox.Frequency) <= datetime('now','localtime')";
+                Assert.Empty(engine.ToBeArchiveMailBoxList(due).Rows);
+                engine.EditTableRecord("MailBox", new[] { "LastArchivedOn" }, new[] { "2026-01-01 00:00:00" }, null);
+                Assert.Single(engine.ToBeArchiveMailBoxList(due).Rows);
+
+                engine.ResumeMailbox(ws.StorePath);
+                Assert.Equal("Resume", Workspace.Query("MailBox", null, "Status").Rows[0][0]);
+            }
+        }
+
+        [Fact]
+        public void DatabaseCallsCreateEditDeleteWithNewIds()
+        {
+            using (Workspace ws = new Workspace())
+            {
+                PSTArchiveEngine engine = new PSTArchiveEngine();
+                string[] first = { "", "one" }, second = { "", "two" };
+                Assert.True(engine.CreateTableRecord("Notes", new[] { "NotesID", "Subject" }, first));
+                Assert.True(engine.CreateTableRecord("Notes", new[] { "NotesID", "Subject" }, second));
+                Assert.Equal(int.Parse(first[0]) + 1, int.Parse(second[0]));
+                Assert.True(engine.EditTableRecord("Notes", new[] { "Subject" }, new[] { "O'Neil" }, "NotesID = " + first[0]));
+                Assert.True(engine.DeleteTableRecord("Notes", "NotesID = " + second[0]));
+                Assert.Equal("O'Neil", engine.ReadFromDatabase("Notes", new[] { "Subject" }, null).Tables[0].Rows.Cast<DataRow>().Single()[0]);
+                Assert.True(engine.ExecuteQueryFromDatabase(new StringBuilder("DELETE FROM Notes")));
+
+                engine.ExecuteQueryFromDatabase(new StringBuilder("DROP INDEX EmailIndex"));
+                engine.PragmaOrIndexQuery();
+                engine.CallSynchronisation();
+                engine.CallIndexQuery();
+                Assert.Single(Workspace.Query("sqlite_master", "name = 'EmailIndex'", "name").Rows);
+            }
+        }
+
+        [Fact]
+        public void DataAccessLayerBuildsInsertAndUpdateQueries()
+        {
+            DataAccessLayer dal = new DataAccessLayer("", DataAccessLayer.StoreType.SQLite);
+            Assert.Equal("INSERT INTO NOTES(NotesID ,Subject ) values(5,'O''Neil' )", dal.PrepareInsertQuery("Notes", new[] { "NotesID", "Subject" }, new[] { "5", "O'Neil" }).ToString());
+            Assert.Equal("UPDATE NOTES SET NotesID =  5  ,Subject = ''  WHERE NotesID = 5", dal.PrepareUpdateQuery("Notes", new[] { "NotesID", "Subject" }, new[] { "5", null }, "NotesID = 5").ToString());
+        }
+
+        [Fact]
+        public void ArchivedMailOpensInTheDefaultStoreAndExports()
+        {
+            using (Workspace ws = new Workspace())
+            {
+                string mailboxId = ws.Register();
+                new PSTArchiveEngine().ArchiveStore(ws.StorePath, ArchiveFilter());
+                string emailId = Workspace.Query("Email", "Subject = 'Field trip report'", "EmailID").Rows[0][0].ToString();
+                string msg = Path.GetFullPath("Store/Mail/" + emailId + "_mail.msg");
+
+                PSTArchiveEngine engine = new PSTArchiveEngine();
+                Assert.Equal(Path.GetFullPath("Store/Outlook"), Path.GetFullPath(engine.GetDefaultPst()));
+                string entryId = engine.AddMsgToOutlook(msg);
+                Assert.Contains("Subject: Field trip report", File.ReadAllText(Directory.GetFiles("Store/Outlook", "*.txt").Single()));
+                engine.DeleteMail(entryId);
+                Assert.Empty(Directory.GetFiles("Store/Outlook", "*.txt"));
+
+                Directory.CreateDirectory("out");
+                engine.CreateOutlookTempFolder("ExportTemp");
+                engine.ExportAsEml(msg, Path.GetFullPath("out/trip.eml"));
+                engine.DeleteOutlookTempFolder("ExportTemp");
+                Assert.Contains("Subject: Field trip report", File.ReadAllText("out/trip.eml"));
+                Assert.False(Directory.Exists("Store/Outlook/ExportTemp"));
+
+                engine.CreatePstTemplate(mailboxId, Path.GetFullPath("out") + "/");
+                engine.ExportAsPst(msg, @"\\Mailbox\Inbox");
+                string pst = Directory.GetDirectories("out", "Mailbox_*.pst").Single();
+                Assert.True(Directory.Exists(Path.Combine(pst, "Journal")));
+                Assert.Contains("Subject: Field trip report", File.ReadAllText(Directory.GetFiles(Path.Combine(pst, "Inbox"), "*.txt").Single()));
             }
         }
     }

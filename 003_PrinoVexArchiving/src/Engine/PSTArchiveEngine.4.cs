@@ -236,7 +236,7 @@ namespace PrinoVex.Archiving.Engine
                 temppath = EscapeFolderPath(temppath);
 
 
-                DataRow[] resultRows = MTlYPDxmWo.Select("FolderPath = '" + temppath + "'");
+                DataRow[] resultRows = MTlYPDxmWo.Select("FolderPath = '" + temppath.Replace("'", "''") + "'");
 
                 for (int i = 0; i < resultRows.Length; i++)
                 {

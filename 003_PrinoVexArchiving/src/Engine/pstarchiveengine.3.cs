@@ -40,8 +40,8 @@ namespace PrinoVex.Archiving.Engine
                 // The store root takes the next ID after the mailbox ID and is given parent 0 and
                 // item type 0.
                 fldID = generateNewID();
-                // The name is escaped before it goes into the path, so a store named O'Neil is
-                // stored as O''Neil with the path \\O''Neil.
+                // The name is decoded before it goes into the path, so a store named O'Neil is
+                // stored as O'Neil with the path \\O'Neil.
                 storeName = EscapeFolderPath(storeName);
                 string[] data = { fldID.ToString(), storeName, "0", FtcYIOgrY3.ToString(), "0", @"\\" + storeName };
                 if (!store.Contains(fldID.ToString()))
@@ -108,7 +108,7 @@ namespace PrinoVex.Archiving.Engine
         }
 
         /// <summary>
-        /// Doubles single quotes for the SQL literal and decodes the %25 and %2F escapes that
+        /// Decodes the %25 and %2F escapes that
         /// Redemption uses in folder paths. %25 is decoded first, so %252F becomes %2F and is then
         /// decoded a second time to /.
         /// </summary>
@@ -116,7 +116,6 @@ namespace PrinoVex.Archiving.Engine
         {
             try
             {
-                path = path.Replace("'", "''");
                 path = path.Replace("%25", "%");
                 path = path.Replace("%2F", "/");
                 return path;
@@ -399,7 +398,7 @@ namespace PrinoVex.Archiving.Engine
                 folder_path = folder.FolderPath.ToString();
                 folder_path = EscapeFolderPath(folder_path);
 
-                DataRow[] foundRows = MTlYPDxmWo.Select("FolderPath = '" + folder_path + "'");
+                DataRow[] foundRows = MTlYPDxmWo.Select("FolderPath = '" + folder_path.Replace("'", "''") + "'");
                 for (int i5 = 0; i5 < foundRows.Length; i5++)
                 {
                     foldersRows = foundRows[i5];
