@@ -243,7 +243,7 @@ namespace ADX_Outlook_Advanced_Search_CS {
 						#endregion
 
 						ff.dgvSearchResults["From", irow].Value = drr["SenderEmailAddress"].ToString();
-						ff.dgvSearchResults["To", irow].Value = drr["[To]"].ToString();
+						ff.dgvSearchResults["To", irow].Value = drr["To"].ToString();
 						ff.dgvSearchResults["Subject", irow].Value = drr["Subject"].ToString();
 						ff.dgvSearchResults["Received", irow].Value = drr["ReceivedTime"].ToString();
 						ff.dgvSearchResults["Size", irow].Value = drr["Size"].ToString();
