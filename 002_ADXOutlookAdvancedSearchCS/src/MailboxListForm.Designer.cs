@@ -79,6 +79,7 @@ namespace ADX_Outlook_Advanced_Search_CS
             dataGridViewCellStyle2.WrapMode = System.Windows.Forms.DataGridViewTriState.True;
             this.MailBoxListDataGrid.ColumnHeadersDefaultCellStyle = dataGridViewCellStyle2;
             this.MailBoxListDataGrid.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
+            this.MailBoxListDataGrid.ContextMenuStrip = this.contextMenu;
             this.MailBoxListDataGrid.Columns.AddRange(new System.Windows.Forms.DataGridViewColumn[] {
             this.maillistCheckbox,
             this.EditMailbox,
@@ -131,6 +132,7 @@ namespace ADX_Outlook_Advanced_Search_CS
             this.exportToolStripMenuItem.Name = "exportToolStripMenuItem";
             this.exportToolStripMenuItem.Size = new System.Drawing.Size(111, 22);
             this.exportToolStripMenuItem.Text = "Export";
+            this.exportToolStripMenuItem.Click += new System.EventHandler(this.exportToolStripMenuItem_Click);
             // 
             // viewToolStripMenuItem
             // 

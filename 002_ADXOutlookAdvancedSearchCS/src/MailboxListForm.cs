@@ -51,8 +51,9 @@ namespace ADX_Outlook_Advanced_Search_CS
             m_objArchiveEngine = new PSTArchiveEngine();
             // Runs after InitializeComponent, because the designer columns (checkbox, edit,
             // export, delete) must already sit at indexes 0 to 3 before the bound columns are
-            // added behind them.
-            fillDataGrid();
+            // added behind them. The grid binds its data source again when its window is made,
+            // which drops the column settings, so it is filled once the form loads.
+            this.Load += delegate { fillDataGrid(); };
         }
 
         // Function to add new Mailbox for Archiving
@@ -137,6 +138,10 @@ namespace ADX_Outlook_Advanced_Search_CS
                     MailBoxListDataGrid["EditMailbox", rowIndex].ToolTipText = "Edit Mailbox";
                     MailBoxListDataGrid["ExportMailbox", rowIndex].ToolTipText = "Export Mailbox";
                     MailBoxListDataGrid["deleteMailbox", rowIndex].ToolTipText = "Delete Mailbox";
+                    // Mono draws an empty image cell as an error mark instead of the column's image.
+                    MailBoxListDataGrid["EditMailbox", rowIndex].Value = EditMailbox.Image;
+                    MailBoxListDataGrid["ExportMailbox", rowIndex].Value = ExportMailbox.Image;
+                    MailBoxListDataGrid["deleteMailbox", rowIndex].Value = deleteMailbox.Image;
                 }
             }
             catch (Exception ex)

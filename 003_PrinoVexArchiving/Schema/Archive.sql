@@ -19,7 +19,7 @@ CREATE TABLE Calender (CalenderID INTEGER PRIMARY KEY, FolderID INTEGER, Archivi
   Subject TEXT, Location TEXT, Start TEXT, End TEXT, Body TEXT, LastModificationTime TEXT);
 CREATE TABLE Notes (NotesID INTEGER PRIMARY KEY, FolderID INTEGER, ArchivingID INTEGER, EntryID TEXT,
   Subject TEXT, Body TEXT, LastModificationTime TEXT);
-CREATE TABLE Tasks (TasksID INTEGER PRIMARY KEY, FolderID INTEGER, ArchivingID INTEGER, EntryID TEXT,
+CREATE TABLE Tasks (TaskID INTEGER PRIMARY KEY, FolderID INTEGER, ArchivingID INTEGER, EntryID TEXT,
   Subject TEXT, DueDate TEXT, Status INTEGER, Body TEXT, LastModificationTime TEXT);
 CREATE TABLE Journal (JournalID INTEGER PRIMARY KEY, FolderID INTEGER, ArchivingID INTEGER, EntryID TEXT,
   Subject TEXT, Type TEXT, Companies TEXT, Start TEXT, Body TEXT, LastModificationTime TEXT);
