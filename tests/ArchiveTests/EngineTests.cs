@@ -62,18 +62,22 @@ namespace ArchiveTests
         }
 
         [Fact]
-        public void SecondRunAddsOnlyNewMailAndBatchesStopAtTheToDate()
+        public void SecondRunAddsOnlyNewItemsAndBatchesStopAtTheToDate()
         {
             using (Workspace ws = new Workspace())
             {
+                File.Delete(Path.Combine(ws.StorePath, "Contacts", "project-team.txt"));
                 ws.Register();
                 new PSTArchiveEngine().ArchiveStore(ws.StorePath, ArchiveFilter("2025-04-01 00:00:00"));
                 Assert.Equal(new[] { "Quarterly budget review", "Re: Quarterly budget review" }, Subjects());
 
                 AddMail(Path.Combine(ws.StorePath, "Inbox"), "new.txt", "Walnut order", "2025-11-03 08:00:00");
+                File.WriteAllText(Path.Combine(ws.StorePath, "Notes", "gate.txt"), "MessageClass: IPM.StickyNote\nSubject: Gate code\nLastModificationTime: 2025-11-04 08:00:00\n");
                 new PSTArchiveEngine().ArchiveStore(ws.StorePath, ArchiveFilter());
                 Assert.Equal(new[] { "Field trip report", "Quarterly budget review", "Re: Quarterly budget review", "Walnut order" }, Subjects());
                 Assert.Equal(2, Workspace.Query("ArchivedHistory", null, "ArchivingID").Rows.Count);
+                // no distribution list was ever archived, and the types after it still are
+                Assert.Single(Workspace.Query("Notes", "Subject = 'Gate code'", "NotesID").Rows);
             }
         }
 

@@ -547,11 +547,9 @@ namespace PrinoVex.Archiving.Engine
                 {
                     strFilterReceivingTime = "LastModificationTime";
                     ServerLastTimeContact = GetLastReceivedOrModifiedTime(strFilterReceivingTime, "Contact");
-                    // Each item type keeps the previous type's from-date when the mail last time
-                    // is empty. If the mail last time is non-empty but this type's last time is
-                    // empty, DateTime.Parse throws, and the catch below ends the whole backup
-                    // pass.
-                    if (ServerLastTime != "")
+                    // Each item type keeps the previous type's from-date when its own last time is
+                    // empty, so a type with nothing archived yet does not stop the backup pass.
+                    if (ServerLastTimeContact != "")
                     {
                         sFromDate = DateTime.Parse(ServerLastTimeContact).ToString("yyyy-MM-dd HH:mm:ss");
                     }
@@ -560,7 +558,7 @@ namespace PrinoVex.Archiving.Engine
                     archiveContacts(objFilter, (RDOFolder)searchFolder);
 
                     ServerLastTimeDistributionList = GetLastReceivedOrModifiedTime(strFilterReceivingTime, "DistributionList");
-                    if (ServerLastTime != "")
+                    if (ServerLastTimeDistributionList != "")
                     {
                         sFromDate = DateTime.Parse(ServerLastTimeDistributionList).ToString("yyyy-MM-dd HH:mm:ss");
                     }
@@ -569,7 +567,7 @@ namespace PrinoVex.Archiving.Engine
                     archiveDistributionList(objFilter, (RDOFolder)searchFolder);
 
                     ServerLastTimeTasks = GetLastReceivedOrModifiedTime(strFilterReceivingTime, "Tasks");
-                    if (ServerLastTime != "")
+                    if (ServerLastTimeTasks != "")
                     {
                         sFromDate = DateTime.Parse(ServerLastTimeTasks).ToString("yyyy-MM-dd HH:mm:ss");
                     }
@@ -578,7 +576,7 @@ namespace PrinoVex.Archiving.Engine
                     archiveTasks(objFilter, (RDOFolder)searchFolder);
 
                     ServerLastTimeNotes = GetLastReceivedOrModifiedTime(strFilterReceivingTime, "Notes");
-                    if (ServerLastTime != "")
+                    if (ServerLastTimeNotes != "")
                     {
                         sFromDate = DateTime.Parse(ServerLastTimeNotes).ToString("yyyy-MM-dd HH:mm:ss");
                     }
@@ -587,7 +585,7 @@ namespace PrinoVex.Archiving.Engine
                     archiveNotes(objFilter, (RDOFolder)searchFolder);
 
                     ServerLastTimeCalender = GetLastReceivedOrModifiedTime(strFilterReceivingTime, "Calender");
-                    if (ServerLastTime != "")
+                    if (ServerLastTimeCalender != "")
                     {
                         sFromDate = DateTime.Parse(ServerLastTimeCalender).ToString("yyyy-MM-dd HH:mm:ss");
                     }
@@ -596,7 +594,7 @@ namespace PrinoVex.Archiving.Engine
                     archiveCalender(objFilter, (RDOFolder)searchFolder);
 
                     ServerLastTimeJournal = GetLastReceivedOrModifiedTime(strFilterReceivingTime, "Journal");
-                    if (ServerLastTime != "")
+                    if (ServerLastTimeJournal != "")
                     {
                         sFromDate = DateTime.Parse(ServerLastTimeJournal).ToString("yyyy-MM-dd HH:mm:ss");
                     }
