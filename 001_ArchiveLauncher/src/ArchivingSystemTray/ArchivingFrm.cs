@@ -186,8 +186,9 @@ namespace ArchivingSystemTray
             FileInfo fi = new FileInfo(AppDomain.CurrentDomain.BaseDirectory + "\\ArchivingOn.txt");
             if (!fi.Exists)
             {
-                showArchivingWindow();
+                // Shown first, so that the Normal state set next brings back a window hidden while minimized.
                 this.Show();
+                showArchivingWindow();
             }
             else
             {
