@@ -40,7 +40,7 @@ namespace PrinoVex.Archiving.UI
             this.txtDescription = addTextBox(1);
             this.txtMailboxPath = addTextBox(2);
             this.txtMailboxPath.Width = 215;
-            this.btnBrowse = addButton("Browse...", 365, 70, btnBrowse_Click);
+            this.btnBrowse = addButton(this, "Browse...", 365, 70, btnBrowse_Click);
             this.cmbFrequency = new ComboBox();
             this.cmbFrequency.DropDownStyle = ComboBoxStyle.DropDownList;
             // The agent adds the frequency to LastArchivedOn as an SQLite datetime modifier.
@@ -57,8 +57,8 @@ namespace PrinoVex.Archiving.UI
             this.chkDeleteMail.Location = new System.Drawing.Point(145, 195);
             this.chkDeleteMail.Width = 300;
             this.Controls.Add(this.chkDeleteMail);
-            this.btnSave = addButton("Save", 145, 225, btnSave_Click);
-            this.btnCancel = addButton("Cancel", 240, 225, btnCancel_Click);
+            this.btnSave = addButton(this, "Save", 145, 225, btnSave_Click);
+            this.btnCancel = addButton(this, "Cancel", 240, 225, btnCancel_Click);
             this.AcceptButton = this.btnSave;
             this.ClientSize = new System.Drawing.Size(465, 262);
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
@@ -78,14 +78,14 @@ namespace PrinoVex.Archiving.UI
             return box;
         }
 
-        private Button addButton(string text, int x, int y, EventHandler click)
+        internal static Button addButton(Form form, string text, int x, int y, EventHandler click)
         {
             Button button = new Button();
             button.Text = text;
             button.Location = new System.Drawing.Point(x, y);
             button.Size = new System.Drawing.Size(87, 23);
             button.Click += click;
-            this.Controls.Add(button);
+            form.Controls.Add(button);
             return button;
         }
 

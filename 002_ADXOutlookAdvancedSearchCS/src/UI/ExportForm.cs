@@ -44,15 +44,15 @@ namespace PrinoVex.Archiving.UI
             this.txtExportPath = new TextBox();
             this.txtExportPath.Location = new System.Drawing.Point(95, 12);
             this.txtExportPath.Width = 260;
-            this.btnBrowse = addButton("Browse...", 365, 10, btnBrowse_Click);
+            this.btnBrowse = ConfigurationForm.addButton(this, "Browse...", 365, 10, btnBrowse_Click);
             this.rbMsg = addRadio("MSG files", 95);
             this.rbEml = addRadio("EML files", 195);
             this.rbPst = addRadio("PST file", 295);
             this.rbMsg.Checked = true;
             this.lblItems = new Label();
             this.lblItems.Location = new System.Drawing.Point(12, 75);
-            this.btnExport = addButton("Export", 95, 100, btnExport_Click);
-            this.btnClose = addButton("Close", 190, 100, btnClose_Click);
+            this.btnExport = ConfigurationForm.addButton(this, "Export", 95, 100, btnExport_Click);
+            this.btnClose = ConfigurationForm.addButton(this, "Close", 190, 100, btnClose_Click);
             this.Controls.Add(label);
             this.Controls.Add(this.txtExportPath);
             this.Controls.Add(this.lblItems);
@@ -73,17 +73,6 @@ namespace PrinoVex.Archiving.UI
             radio.Width = 95;
             this.Controls.Add(radio);
             return radio;
-        }
-
-        private Button addButton(string text, int x, int y, EventHandler click)
-        {
-            Button button = new Button();
-            button.Text = text;
-            button.Location = new System.Drawing.Point(x, y);
-            button.Size = new System.Drawing.Size(87, 23);
-            button.Click += click;
-            this.Controls.Add(button);
-            return button;
         }
 
         private void btnBrowse_Click(object sender, EventArgs e)
