@@ -49,8 +49,9 @@ namespace ArchiveTests
                     Assert.Single(Workspace.Query(table, null, "EntryID").Rows);
                 Assert.Equal(2, Directory.GetFiles("Store/Contact").Length);
                 Assert.Single(Directory.GetFiles("Store/Journal"));
-                DataRow history = Workspace.Query("ArchivedHistory", null, "EmailCount", "AttachmentCount").Rows.Cast<DataRow>().Single();
+                DataRow history = Workspace.Query("ArchivedHistory", null, "EmailCount", "AttachmentCount", "JournalCount").Rows.Cast<DataRow>().Single();
                 Assert.Equal("3", history["EmailCount"].ToString());
+                Assert.Equal("1", history["JournalCount"].ToString());
                 Assert.NotEqual("", Workspace.Query("MailBox", null, "LastArchivedOn").Rows[0][0].ToString());
                 Assert.False(File.Exists(Flag));
 

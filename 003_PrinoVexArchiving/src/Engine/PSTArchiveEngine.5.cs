@@ -88,6 +88,7 @@ namespace PrinoVex.Archiving.Engine
                     // The file name ends in the hash string returned by the reader. Two entries
                     // with the same returned value therefore target the same file name under j.
                     journalItm.SaveAs(j + strHashCode + "_journal.msg", (int)rdoSaveAsType.olMSG);
+                    updateItemStatus();
                     createIndexFolder();
                 }
             }
