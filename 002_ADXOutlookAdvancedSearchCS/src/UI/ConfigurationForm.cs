@@ -78,14 +78,14 @@ namespace PrinoVex.Archiving.UI
             return box;
         }
 
-        internal static Button addButton(Form form, string text, int x, int y, EventHandler click)
+        internal static Button addButton(Control parent, string text, int x, int y, EventHandler click)
         {
             Button button = new Button();
             button.Text = text;
             button.Location = new System.Drawing.Point(x, y);
             button.Size = new System.Drawing.Size(87, 23);
             button.Click += click;
-            form.Controls.Add(button);
+            parent.Controls.Add(button);
             return button;
         }
 
