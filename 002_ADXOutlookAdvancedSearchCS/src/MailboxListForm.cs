@@ -421,7 +421,7 @@ namespace ADX_Outlook_Advanced_Search_CS
                 {
                     DataTable exportData = null;
                     DataTable itemData = null;
-                    if (Convert.ToBoolean(MailBoxListDataGrid.SelectedCells[0].Value) == true)
+                    if (MailBoxListDataGrid.RowCount == 0 || Convert.ToBoolean(MailBoxListDataGrid.SelectedCells[0].Value) == true)
                     {
                         if (MailBoxListDataGrid.RowCount > 0)
                         {

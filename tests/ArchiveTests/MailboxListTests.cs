@@ -264,6 +264,8 @@ namespace ArchiveTests
         {
             using (Workspace ws = new Workspace())
             {
+                using (MailboxListForm empty = OpenList())
+                    Assert.Equal("Mailbox not Configured.", Alert(() => Menu(empty, "exportToolStripMenuItem")));
                 ws.Register();
                 MailboxListForm list = OpenList();
                 Assert.Equal("Please Select Mailbox.", Alert(() => Menu(list, "exportToolStripMenuItem")));
