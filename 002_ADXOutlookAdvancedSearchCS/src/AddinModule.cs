@@ -222,8 +222,10 @@ namespace ADX_Outlook_Advanced_Search_CS {
 
 					ff.lblDisplayCount.Text = "Displaying: " + chkDataTable.Rows.Count;
 					// Adds all blank rows at once, and irow then fills them from index 0. The grid
-					// is expected to be empty beforehand, or existing rows are overwritten.
-					ff.dgvSearchResults.Rows.Add(chkDataTable.Rows.Count);
+					// is expected to be empty beforehand, or existing rows are overwritten. An empty
+					// result adds no rows, since the grid refuses a count of zero.
+					if (chkDataTable.Rows.Count > 0)
+						ff.dgvSearchResults.Rows.Add(chkDataTable.Rows.Count);
 
 					int irow = 0;
 					int iHasAttachment = 0;

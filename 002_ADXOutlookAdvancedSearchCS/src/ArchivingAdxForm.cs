@@ -105,7 +105,7 @@ namespace ADX_Outlook_Advanced_Search_CS
                 }
                 dgvSearchResults.Rows.Clear();
                 searchResultDataTable = new PSTArchiveEngine().SearchStore(filter, PrinoVex.Archiving.SortOrder.desc, "0", PageSize);
-                // populateSearchResult adds its rows in one call, which needs at least one row.
+                // An empty result only resets the count.
                 if (searchResultDataTable != null && searchResultDataTable.Rows.Count > 0)
                     ((AddinModule)AddinModule).populateSearchResult();
                 else

@@ -169,6 +169,11 @@ namespace ArchiveTests
                     search.PerformClick();
                     Assert.Equal("Displaying: 0", pane.lblDisplayCount.Text);
                     Assert.Equal(0, grid.Rows.Count);
+                    // Filling the grid from the empty result shows no rows and does not throw.
+                    pane.lblDisplayCount.Text = "";
+                    w.Module.populateSearchResult();
+                    Assert.Equal("Displaying: 0", pane.lblDisplayCount.Text);
+                    Assert.Equal(0, grid.Rows.Count);
                 }
             }
         }
