@@ -307,15 +307,17 @@ namespace ADX_Outlook_Advanced_Search_CS {
 				if (drr["hasAttachment"].ToString().ToUpper() == "TRUE")
 				{
 					// A new Bitmap is made for each cell, so no cell shares the ImageList's image
-					// object.
+					// object. The list hands out a copy of its image, released once copied.
 					System.Drawing.Image imgClip = imageList.Images[0];
 					System.Drawing.Bitmap dgvClip = new System.Drawing.Bitmap(imgClip);
+					imgClip.Dispose();
 					frm.dgvSearchResults["HasAttachment", irow].Value = dgvClip;
 				}
 				else
 				{
 					System.Drawing.Image imgClip = imageList.Images[11];
 					System.Drawing.Bitmap dgvClip = new System.Drawing.Bitmap(imgClip);
+					imgClip.Dispose();
 					dgvClip.MakeTransparent();
 					frm.dgvSearchResults["HasAttachment", irow].Value = dgvClip;
                 }
@@ -338,12 +340,14 @@ namespace ADX_Outlook_Advanced_Search_CS {
 				{
 					System.Drawing.Image imgNormal = imageList.Images[7];
 					System.Drawing.Bitmap dgv = new System.Drawing.Bitmap(imgNormal);
+					imgNormal.Dispose();
 					frm.dgvSearchResults["Type", irow].Value = dgv;
 				}
 				else
 				{
 					System.Drawing.Image imgRead = imageList.Images[8];
 					System.Drawing.Bitmap dgv1 = new System.Drawing.Bitmap(imgRead);
+					imgRead.Dispose();
 					frm.dgvSearchResults["Type", irow].Value = dgv1;
 				}
 				#endregion
@@ -366,12 +370,14 @@ namespace ADX_Outlook_Advanced_Search_CS {
 				{
 					System.Drawing.Image imgPriorityOne = imageList.Images[3];
 					System.Drawing.Bitmap dgvPriority1 = new System.Drawing.Bitmap(imgPriorityOne);
+					imgPriorityOne.Dispose();
 					frm.dgvSearchResults["Importance", irow].Value = dgvPriority1;
 				}
 				else
 				{
 					System.Drawing.Image imgPriorityZero = imageList.Images[4];
 					System.Drawing.Bitmap dgvPriority0 = new System.Drawing.Bitmap(imgPriorityZero);
+					imgPriorityZero.Dispose();
 					frm.dgvSearchResults["Importance", irow].Value = dgvPriority0;
 				}
 				#endregion
