@@ -176,8 +176,8 @@ namespace ADX_Outlook_Advanced_Search_CS
                 if (archivingFlag.Exists == false)
                 {
                     // Cell 0 is the row checkbox, which MailBoxListDataGrid_CellClick keeps
-                    // checked only on the clicked row.
-                    if (Convert.ToBoolean(MailBoxListDataGrid.SelectedCells[0].Value) == true)
+                    // checked only on the clicked row. An empty list has no cell to read.
+                    if (MailBoxListDataGrid.RowCount > 0 && Convert.ToBoolean(MailBoxListDataGrid.SelectedCells[0].Value) == true)
                     {
                         if (Util.ShowAlert("QUARENOR", "Email Archive Magic", "Are You Sure You Want To Delete?", Choice.YESNO, IconType.Question) == DialogResult.Yes)
                         {

@@ -173,9 +173,12 @@ namespace ArchiveTests
         {
             using (Workspace ws = new Workspace())
             {
+                MethodInfo delete = typeof(MailboxListForm).GetMethod("btnDelete_Click", Any);
+                // With no mailbox configured the list is empty: Delete asks for one and does not throw.
+                using (MailboxListForm empty = OpenList())
+                    Assert.Equal("Please Select Mailbox.", Alert(() => delete.Invoke(empty, new object[] { null, null })));
                 ws.Register();
                 MailboxListForm list = OpenList();
-                MethodInfo delete = typeof(MailboxListForm).GetMethod("btnDelete_Click", Any);
                 Assert.Equal("Please Select Mailbox.", Alert(() => delete.Invoke(list, new object[] { null, null })));
                 Assert.Single(Workspace.Query("MailBox", null, "MailboxID").Rows);
             }
