@@ -341,6 +341,12 @@ namespace ADX_Outlook_Advanced_Search_CS
                         MailBoxListDataGrid.Rows[rowIndex].Cells[0].Value = false;
                     }
                 }
+                // A header click, e.g. to sort, only clears the checks: it opens no mailbox and
+                // runs no job.
+                if (clickedRow < 0)
+                {
+                    return;
+                }
                 // Indexes 4 and above are bound data columns, so clicking any data cell opens the
                 // mailbox view. Index 0, the checkbox, only changes the selection.
                 if (e.ColumnIndex > 3)

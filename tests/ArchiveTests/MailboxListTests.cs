@@ -49,6 +49,13 @@ namespace ArchiveTests
             typeof(DataGridView).GetMethod("OnCellClick", Any).Invoke(grid, new object[] { new DataGridViewCellEventArgs(column, 0) });
         }
 
+        // A click on a column's header: the Windows grid raises CellClick with row -1 (Mono's grid
+        // raises none), so the list's handler is given that event.
+        static void ClickHeader(MailboxListForm list, int column)
+        {
+            typeof(MailboxListForm).GetMethod("MailBoxListDataGrid_CellClick", Any).Invoke(list, new object[] { Grid(list), new DataGridViewCellEventArgs(column, -1) });
+        }
+
         static void Menu(MailboxListForm list, string item) { Grid(list).ContextMenuStrip.Items[item].PerformClick(); }
 
         static void Press(Form form, string button) { Field<Button>(form, button).PerformClick(); }
@@ -191,6 +198,10 @@ namespace ArchiveTests
             {
                 Archived(ws);
                 MailboxListForm list = OpenList();
+                // A click on a data column's header, e.g. to sort, opens no mailbox.
+                ClickHeader(list, 5);
+                Assert.True(list.Visible);
+                Assert.Empty(Application.OpenForms.OfType<ViewMailbox>());
                 ClickCell(list, 5);
                 Assert.False(list.Visible);
                 ViewMailbox view = Shown<ViewMailbox>();
