@@ -190,6 +190,12 @@ namespace ADX_Outlook_Advanced_Search_CS
                             query = "DELETE from Email where folderID in (select Folder.folderID FROM Folder where Folder.MailboxID = "
                                 + mailboxId + ");DELETE from Mailbox where MailboxID = " + mailboxId + ";DELETE FROM Folder where Folder.MailboxID = " + mailboxId
                                 + ";DELETE FROM ArchivedHistory where ArchivedHistory.MailboxID =  " + mailboxId + ";";
+                            // Once the folders are gone, the mailbox's notes, contacts, calendar,
+                            // journal, tasks and distribution lists are the rows whose folder no
+                            // longer exists, and its attachments those whose email no longer exists.
+                            query += "DELETE FROM Attachments where EmailID not in (select EmailID FROM Email);";
+                            foreach (string itemTable in new string[] { "Notes", "Contact", "Calender", "Journal", "Tasks", "DistributionList" })
+                                query += "DELETE FROM " + itemTable + " where FolderID not in (select FolderID FROM Folder);";
                             m_objArchiveEngine.ExecuteQueryFromDatabase(new System.Text.StringBuilder(query));
                             // Reloads the grid so the deleted mailbox disappears and the tooltips
                             // are set again.
