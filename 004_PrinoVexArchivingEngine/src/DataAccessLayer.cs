@@ -164,7 +164,7 @@ namespace PrinoVex.Archiving.Engine
                 for (int i = 0; i < fields.Length; i++)
                 {
                     f_s = f_s + fields[i] + " ,";
-                    bool isNumeric = int.TryParse(data[i], out id);
+                    bool isNumeric = int.TryParse(data[i], out id) && id.ToString() == data[i];
                     if (isNumeric)
                     {
                         d_s = d_s + data[i] + ",";
@@ -265,7 +265,7 @@ namespace PrinoVex.Archiving.Engine
                 int uid = 0;
                 for (int i = 0; i < fields.Length; i++)
                 {
-                    bool isNumeric = int.TryParse(data[i], out uid);
+                    bool isNumeric = int.TryParse(data[i], out uid) && uid.ToString() == data[i];
                     if (isNumeric)
                     {
                         query.Append(fields[i] + " =  " + data[i] + "  ,");
@@ -374,7 +374,7 @@ namespace PrinoVex.Archiving.Engine
                 if (filter != null && filter != "")
                 {
                     filter = filter.Trim();
-                    if (!filter.StartsWith("order"))
+                    if (!filter.StartsWith("order by", StringComparison.OrdinalIgnoreCase))
                     {
                         query.Append(" WHERE " + filter);
                     }
@@ -455,6 +455,13 @@ namespace PrinoVex.Archiving.Engine
             catch (Exception ex)
             {
                 m_objLogFile.Error(System.DateTime.Now.ToString() + " DataAccessLayer" + "    ->  " + ("IndexQuery") + "    ->  " + (ex.StackTrace) + System.Environment.NewLine + ex.Message);
+            }
+            finally
+            {
+                if (conns != null && conns.State == System.Data.ConnectionState.Open)
+                {
+                    conns.Close();
+                }
             }
         }
 
