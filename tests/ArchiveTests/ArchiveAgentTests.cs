@@ -161,6 +161,27 @@ namespace ArchiveTests
         }
 
         [Fact]
+        public void EachDueMailboxIsArchivedWithItsOwnExcludedFolders()
+        {
+            using (Workspace ws = new Workspace())
+            using (Agent agent = new Agent())
+            {
+                ws.Register("7 days", excludeFolders: @"\\Mailbox\Sent Items");
+                // A second store of the same name in another folder, with nothing excluded.
+                string second = Path.Combine(ws.Folder, "Second", "Mailbox");
+                Directory.CreateDirectory(Path.Combine(second, "Sent Items"));
+                File.WriteAllText(Path.Combine(second, "Sent Items", "a.txt"), "MessageClass: IPM.Note\nSubject: Sent from the second store\nReceivedTime: 2025-05-01 10:00:00\n\n== Body ==\nmeadow\n");
+                new PSTArchiveEngine().CreateFolderTable(second, new[] { "MailboxID", "MailboxName", "MailboxPath", "Frequency" }, new[] { "", "Second", second, "7 days" });
+                LastArchived("datetime('now','localtime','-8 days')");
+                agent.StopLoop();
+                agent.Cycle();
+                string[] subjects = Workspace.Query("Email", null, "Subject").Rows.Cast<DataRow>().Select(r => r[0].ToString()).ToArray();
+                Assert.DoesNotContain("Re: Quarterly budget review", subjects);
+                Assert.Contains("Sent from the second store", subjects);
+            }
+        }
+
+        [Fact]
         public void ShowOpensTheStatusAndMailboxGridOrSaysArchivingIsRunning()
         {
             using (Workspace ws = new Workspace())

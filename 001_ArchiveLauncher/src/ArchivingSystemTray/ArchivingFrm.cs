@@ -204,7 +204,7 @@ namespace ArchivingSystemTray
             {
                 // The status text comes from whether the thread is alive and from the isPaused
                 // flag set by the tray menu.
-                if (archivingThread.IsAlive)
+                if (archivingThread != null && archivingThread.IsAlive)
                 {
                     if (isPaused)
                     {
@@ -225,7 +225,7 @@ namespace ArchivingSystemTray
                 // DisplayFields is a comma-separated list of column names. It must include
                 // LastArchivedOn, because that column is looked up by name for its date format.
                 string[] displayFields = ConfigurationManager.AppSettings["DisplayFields"].Split(',');
-                DataSet mailBoxList = archiveEngine.ReadFromDatabase("Mailbox", displayFields, null);
+                DataSet mailBoxList = (archiveEngine ?? new PrinoVex.Archiving.Engine.PSTArchiveEngine()).ReadFromDatabase("Mailbox", displayFields, null);
                 DataTable mailBoxDataTable = mailBoxList.Tables[0];
 
                 // binds the datagridview
@@ -328,13 +328,13 @@ namespace ArchivingSystemTray
             PrinoVex.Archiving.Filter data;
             try
             {
-                data = new PrinoVex.Archiving.Filter();
                 mailboxTable = archiveEngine.ToBeArchiveMailBoxList(condition);
 
                 if (mailboxTable.Rows.Count > 0)
                 {
                     foreach (DataRow row in mailboxTable.Rows)
                     {
+                        data = new PrinoVex.Archiving.Filter();
                         // Lets pending window messages run between rows.
                         Application.DoEvents();
                         getMailboxData(row);
