@@ -136,20 +136,21 @@ namespace Lucene.Net.Search
 
     public class IndexSearcher
     {
+        readonly L.Store.Directory directory;
         readonly L.Search.IndexSearcher inner;
 
         public IndexSearcher(string path)
         {
-            inner = new L.Search.IndexSearcher(L.Index.DirectoryReader.Open(FSDirectory.Open(path)));
+            directory = FSDirectory.Open(path);
+            inner = new L.Search.IndexSearcher(L.Index.DirectoryReader.Open(directory));
         }
 
-        // The best n hits; n of 0 or less gives every hit.
+        // One more than the highest document number in the index.
+        public int MaxDoc() { return inner.IndexReader.MaxDoc; }
+
+        // The best n hits; n must be more than 0, as in Lucene.
         public TopDocs Search(Query query, Filter filter, int n)
         {
-            if (n <= 0)
-            {
-                n = Math.Max(1, inner.IndexReader.MaxDoc);
-            }
             L.Search.ScoreDoc[] hits = inner.Search(query.Inner, filter == null ? null : filter.Inner, n).ScoreDocs;
             TopDocs results = new TopDocs { scoreDocs = new ScoreDoc[hits.Length] };
             for (int i = 0; i < hits.Length; i++)
@@ -160,6 +161,13 @@ namespace Lucene.Net.Search
         }
 
         public Document Doc(int n) { return new Document(inner.Doc(n)); }
+
+        // Releases the index files that the searcher holds open.
+        public void Close()
+        {
+            inner.IndexReader.Dispose();
+            directory.Dispose();
+        }
     }
 }
 

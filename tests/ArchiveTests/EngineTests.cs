@@ -149,6 +149,8 @@ namespace ArchiveTests
                 Assert.Equal(new[] { "Re: Quarterly budget review" }, search(new Filter { ToBeSearched = "alice.walker@example.com" }, SortOrder.asc).Where(s => s.StartsWith("Re")).ToArray());
                 Assert.Equal(new[] { "Field trip report" }, search(new Filter { ToBeSearched = "bob.marsh" }, SortOrder.asc));
                 Assert.Null(engine.SearchStore(new Filter { ToBeSearched = "%" }, SortOrder.asc, "", ""));
+                // a word found only in an attachment, with no page size given
+                Assert.Equal(new[] { "Field trip report" }, engine.SearchStore(new Filter { ToBeSearched = "zanzibarquokka" }, SortOrder.asc, null, null).Rows.Cast<DataRow>().Select(r => r["Subject"].ToString()).ToArray());
 
                 Filter all = new Filter { ToBeSearched = "" };
                 Assert.Equal(new[] { "Field trip report", "Re: Quarterly budget review", "Quarterly budget review" }, search(all, SortOrder.desc));
@@ -164,6 +166,22 @@ namespace ArchiveTests
                 Filter excluded = new Filter { ToBeSearched = "budget" };
                 excluded.AddExcludeFolder(@"\\Mailbox\Sent Items");
                 Assert.Equal(new[] { "Quarterly budget review" }, search(excluded, SortOrder.asc));
+            }
+        }
+
+        [Fact]
+        public void RepeatedSearchesLeaveNoIndexFilesOpen()
+        {
+            using (Workspace ws = new Workspace())
+            {
+                ws.Register();
+                PSTArchiveEngine engine = new PSTArchiveEngine();
+                engine.ArchiveStore(ws.StorePath, ArchiveFilter());
+                engine.SearchStore(new Filter { ToBeSearched = "budget" }, SortOrder.desc, "0", "100");
+                int open = Directory.GetFiles("/proc/self/fd").Length;
+                for (int i = 0; i < 20; i++)
+                    engine.SearchStore(new Filter { ToBeSearched = "budget" }, SortOrder.desc, "0", "100");
+                Assert.InRange(Directory.GetFiles("/proc/self/fd").Length, 0, open + 5);
             }
         }
 

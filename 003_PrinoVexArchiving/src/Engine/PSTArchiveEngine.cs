@@ -149,6 +149,7 @@ namespace PrinoVex.Archiving.Engine
             DataColumn[] PrimaryKeyColumns;
             DataColumn dcEmail;
             int pageStart, pageLength;
+            IndexSearcher searcher = null;
 
             try
             {
@@ -244,14 +245,14 @@ namespace PrinoVex.Archiving.Engine
                     {
                         string emailsAttachments = null;
                         Document tempDC = null;//Pass the SearchFilter as string
-                        IndexSearcher searcher = new IndexSearcher(IndexingFileLocation());
+                        searcher = new IndexSearcher(IndexingFileLocation());
                         StandardAnalyzer analyzer = new StandardAnalyzer();
                         QueryParser parser = new QueryParser("contents", analyzer);
                         string FileNameSearchQuery = " OR (FileName:" + SearchFilter.ToBeSearched + ")";
                         string fullQuery = "(" + SearchFilter.ToBeSearched + FileNameSearchQuery + ")";
                         if (pageSize == "" || pageSize == null)
                         {
-                            pageSize = "0";
+                            pageSize = searcher.MaxDoc().ToString();
                         }
                         TopDocs results = searcher.Search(parser.Parse(fullQuery), null, System.Convert.ToInt32(pageSize));
 
@@ -333,6 +334,11 @@ namespace PrinoVex.Archiving.Engine
                 {
                     m_objLogFile.Error(DateTime.Now.ToString() + " PSTArchiveEngine    ->  SearchStore    ->  " + ex.StackTrace + System.Environment.NewLine + ex.Message);
 
+                }
+                finally
+                {
+                    if (searcher != null)
+                        searcher.Close();
                 }
                 return data_table;
             }
