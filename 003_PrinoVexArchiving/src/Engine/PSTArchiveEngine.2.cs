@@ -410,8 +410,9 @@ namespace PrinoVex.Archiving.Engine
                     sEWY0FnIhG = null;
                     string folder = folders[i].ToString();
                     // Builds "\\\\\\Inbox" and then "\\\\\\Inbox\\Sub", the same shape as a
-                    // FolderPath with the store name removed in getFolderInstance.
-                    path = path + "\\" + folder;
+                    // FolderPath with the store name removed in getFolderInstance. The stored name is
+                    // plain, so it is encoded as FolderPath carries it ("%" as "%25", "/" as "%2F").
+                    path = path + "\\" + folder.Replace("%", "%25").Replace("/", "%2F");
                     // Searches the whole tree from the starting folder. A folder counts as found
                     // only when both its name and its stripped path match.
                     getFolderInstance(currFolder, folder, path);
@@ -455,9 +456,9 @@ namespace PrinoVex.Archiving.Engine
                     RDOFolder2 m_objFolder2;
                     m_objFolder2 = ((RDOFolder2)((RDOFolder)p_objFolder).Folders[iCnt]);
                     string strGetFolderPath = m_objFolder2.FolderPath;
-                    // Removes the store name wherever it appears in the path, so the result can be
-                    // compared with the path built in createFolders.
-                    strGetFolderPath = strGetFolderPath.Replace(m_RDOPstStore.Name, "");
+                    // Blanks the store segment of the path, so the result can be compared with the
+                    // path built in createFolders.
+                    strGetFolderPath = getCommonPath(strGetFolderPath);
                     if (Convert.ToString(m_objFolder2.Name).Equals(f_strFolderToSearch, StringComparison.OrdinalIgnoreCase) && Convert.ToString(strGetFolderPath).Equals(f_strFolderPath, StringComparison.OrdinalIgnoreCase))
                     {
                         sEWY0FnIhG = (RDOFolder)m_objFolder2;
