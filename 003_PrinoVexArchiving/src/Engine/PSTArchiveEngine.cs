@@ -128,6 +128,8 @@ namespace PrinoVex.Archiving.Engine
                 FileInfo fInfo = new FileInfo(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\ArchivingOn.txt");
                 if (fInfo.Exists)
                     fInfo.Delete();
+                if (m_objRDOSession != null)
+                    PstLogoff();
                 m_objLogFile.Error(DateTime.Now.ToString() + " PSTArchiveEngine    ->  ArchiveStore    ->  " + ex.StackTrace + System.Environment.NewLine + ex.Message);
                 throw ex;
             }
@@ -447,6 +449,8 @@ namespace PrinoVex.Archiving.Engine
         {
             try
             {
+                if (m_objRDOSession != null)
+                    m_objRDOSession.Logoff();
                 m_objRDOSession = new Redemption.RDOSession();
                 ((Redemption.IRDOSession)m_objRDOSession).Logon(null,null,null,null,null,null);
                 m_RDOPstStore = (Redemption.RDOPstStore)((Redemption.iRDOStores)((Redemption.IRDOSession)m_objRDOSession).Stores).DefaultStore;
@@ -455,7 +459,7 @@ namespace PrinoVex.Archiving.Engine
             catch (Exception ex)
             {
                 m_objLogFile.Error(" PSTArchiveEngine    ->  GetDefaultPst    ->  " + ex.StackTrace + Environment.NewLine + ex.Message + Environment.NewLine + ex.Message);
-                return null;
+                throw ex;
             }
         }
 
@@ -491,15 +495,19 @@ namespace PrinoVex.Archiving.Engine
                 m_RDOFolder = ((Redemption.IRDOPstStore)this.m_RDOPstStore).IPMRootFolder;
                 m_RDOFolder = ((Redemption.IRDOFolders)((Redemption.IRDOFolder)((Redemption.IRDOPstStore)this.m_RDOPstStore).IPMRootFolder).Folders).Add(folderName, null);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                bool found = false;
                 foreach (Redemption.RDOFolder2 folder in ((Redemption.IRDOFolders)((Redemption.IRDOFolder)m_RDOFolder).Folders))
                 {
                     if (((Redemption.IRDOFolder2)folder).Name.ToUpper() == folderName.ToUpper())
                     {
                         m_RDOFolder = (Redemption.RDOFolder)folder;
+                        found = true;
                     }
                 }
+                if (!found)
+                    throw ex;
             }
         }
 
