@@ -254,7 +254,7 @@ namespace PrinoVex.Archiving.Engine
                         string fullQuery = "(" + SearchFilter.ToBeSearched + FileNameSearchQuery + ")";
                         if (pageSize == "" || pageSize == null)
                         {
-                            pageSize = searcher.MaxDoc().ToString();
+                            pageSize = Math.Max(1, searcher.MaxDoc()).ToString();
                         }
                         TopDocs results = searcher.Search(parser.Parse(fullQuery), null, System.Convert.ToInt32(pageSize));
 
