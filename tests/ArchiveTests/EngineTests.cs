@@ -99,6 +99,21 @@ namespace ArchiveTests
         }
 
         [Fact]
+        public void DeleteMailKeepsAMailWhoseRecordWasNotStored()
+        {
+            using (Workspace ws = new Workspace())
+            {
+                ws.Register(deleteMail: "True");
+                // the database refuses this one mail's row
+                new PSTArchiveEngine().ExecuteQueryFromDatabase(new StringBuilder("CREATE TRIGGER refuse BEFORE INSERT ON Email WHEN NEW.Subject = 'Field trip report' BEGIN SELECT RAISE(ABORT, 'refused'); END"));
+                new PSTArchiveEngine().ArchiveStore(ws.StorePath, ArchiveFilter());
+
+                Assert.Equal(new[] { "Quarterly budget review", "Re: Quarterly budget review" }, Subjects());
+                Assert.Equal(new[] { "2025-06-02-field-trip.txt" }, Directory.GetFiles(Path.Combine(ws.StorePath, "Inbox"), "*.txt").Select(Path.GetFileName).ToArray());
+            }
+        }
+
+        [Fact]
         public void PauseStopsTheRunAndFailureRemovesTheFlag()
         {
             using (Workspace ws = new Workspace())

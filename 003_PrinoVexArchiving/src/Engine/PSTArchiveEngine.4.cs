@@ -278,11 +278,13 @@ namespace PrinoVex.Archiving.Engine
                 xtGYWIqRV7.Append(lastArchivedTimeBatchQuery());
                 sw.Reset();
                 sw.Start();
-                dataAccessLayer.ExecuteQuery(xtGYWIqRV7);
+                bool isStored = dataAccessLayer.ExecuteQuery(xtGYWIqRV7);
                
                 sw.Stop();
 
-                if (exLYisfjv7.ToUpper() == "TRUE")
+                // The source mail is deleted only once its record is stored, so a failed insert
+                // leaves it in the store for the next run.
+                if (isStored && exLYisfjv7.ToUpper() == "TRUE")
                 {
                     item.Delete(rdoDeleteOptions.dfSoftDelete);
                 }
