@@ -83,6 +83,23 @@ namespace ArchiveTests
         }
 
         [Fact]
+        public void RunAfterADamagedItemFindsTheIndexUnlocked()
+        {
+            using (Workspace ws = new Workspace())
+            {
+                string damaged = Path.Combine(ws.StorePath, "Inbox", "damaged.txt");
+                File.WriteAllText(damaged, "MessageClass: IPM.Note\nSubject: Damaged\nReceivedTime: 2025-05-01 10:00:00\n\n== Attachment (base64): scan.pdf ==\n%%%%\n");
+                ws.Register();
+                new PSTArchiveEngine().ArchiveStore(ws.StorePath, ArchiveFilter());
+                Assert.Empty(Subjects());
+
+                File.Delete(damaged);
+                new PSTArchiveEngine().ArchiveStore(ws.StorePath, ArchiveFilter());
+                Assert.Equal(new[] { "Field trip report", "Quarterly budget review", "Re: Quarterly budget review" }, Subjects());
+            }
+        }
+
+        [Fact]
         public void ExcludedFolderIsLeftOutAndDeleteMailEmptiesTheStore()
         {
             using (Workspace ws = new Workspace())

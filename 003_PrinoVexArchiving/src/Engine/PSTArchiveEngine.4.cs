@@ -60,13 +60,14 @@ namespace PrinoVex.Archiving.Engine
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void saveMail(Filter myFilter, RDOFolder rootFolder)
         {
+            IndexWriter writer = null;
             try
             {
                 int indexTemp = 0;                
                 bool isFinish = false;
                 int counter = 0;
                 string resultToken = null;
-                IndexWriter writer = new IndexWriter(k, new StandardAnalyzer(), false);
+                writer = new IndexWriter(k, new StandardAnalyzer(), false);
 
                 writer.SetMergeFactor(1000);
 
@@ -158,6 +159,12 @@ namespace PrinoVex.Archiving.Engine
             }
             catch (Exception ex)
             {
+                // The writer is closed on failure too, so its lock on the index does not stop
+                // later runs from indexing.
+                if (writer != null)
+                {
+                    writer.Close();
+                }
                 m_objLogFile.Error(System.DateTime.Now.ToString() + "PSTArchiveEngine    ->  ArchiveMail    ->  " + ex.StackTrace + Environment.NewLine + ex.Message);
                 throw ex;
             }
