@@ -83,6 +83,24 @@ namespace ArchiveTests
         }
 
         [Fact]
+        public void ItemTypeWithNothingArchivedYetStartsFromTheBaseDate()
+        {
+            using (Workspace ws = new Workspace())
+            {
+                string carol = Path.Combine(ws.StorePath, "Contacts", "carol-diaz.txt");
+                string contact = File.ReadAllText(carol);
+                File.Delete(carol);
+                ws.Register();
+                new PSTArchiveEngine().ArchiveStore(ws.StorePath, ArchiveFilter("2025-04-01 00:00:00"));
+
+                // a contact last changed before the newest archived mail comes into the store
+                File.WriteAllText(carol, contact);
+                new PSTArchiveEngine().ArchiveStore(ws.StorePath, ArchiveFilter());
+                Assert.Single(Workspace.Query("Contact", "FullName = 'Carol Diaz'", "ContactsID").Rows);
+            }
+        }
+
+        [Fact]
         public void RunAfterADamagedItemFindsTheIndexUnlocked()
         {
             using (Workspace ws = new Workspace())

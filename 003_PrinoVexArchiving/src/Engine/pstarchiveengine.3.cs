@@ -546,9 +546,11 @@ namespace PrinoVex.Archiving.Engine
                 if (exchangeSchema.ToUpper() == "BACKUP")
                 {
                     strFilterReceivingTime = "LastModificationTime";
+                    // An item type with nothing archived yet starts from ArchiveBaseDate, as mail
+                    // does on its first run, not from another type's last time.
+                    string baseFromDate = DateTime.Parse(config.AppSettings.Settings["ArchiveBaseDate"].Value.ToString()).ToString("yyyy-MM-dd HH:mm:ss");
                     ServerLastTimeContact = GetLastReceivedOrModifiedTime(strFilterReceivingTime, "Contact");
-                    // Each item type keeps the previous type's from-date when its own last time is
-                    // empty, so a type with nothing archived yet does not stop the backup pass.
+                    sFromDate = baseFromDate;
                     if (ServerLastTimeContact != "")
                     {
                         sFromDate = DateTime.Parse(ServerLastTimeContact).ToString("yyyy-MM-dd HH:mm:ss");
@@ -558,6 +560,7 @@ namespace PrinoVex.Archiving.Engine
                     archiveContacts(objFilter, (RDOFolder)searchFolder);
 
                     ServerLastTimeDistributionList = GetLastReceivedOrModifiedTime(strFilterReceivingTime, "DistributionList");
+                    sFromDate = baseFromDate;
                     if (ServerLastTimeDistributionList != "")
                     {
                         sFromDate = DateTime.Parse(ServerLastTimeDistributionList).ToString("yyyy-MM-dd HH:mm:ss");
@@ -567,6 +570,7 @@ namespace PrinoVex.Archiving.Engine
                     archiveDistributionList(objFilter, (RDOFolder)searchFolder);
 
                     ServerLastTimeTasks = GetLastReceivedOrModifiedTime(strFilterReceivingTime, "Tasks");
+                    sFromDate = baseFromDate;
                     if (ServerLastTimeTasks != "")
                     {
                         sFromDate = DateTime.Parse(ServerLastTimeTasks).ToString("yyyy-MM-dd HH:mm:ss");
@@ -576,6 +580,7 @@ namespace PrinoVex.Archiving.Engine
                     archiveTasks(objFilter, (RDOFolder)searchFolder);
 
                     ServerLastTimeNotes = GetLastReceivedOrModifiedTime(strFilterReceivingTime, "Notes");
+                    sFromDate = baseFromDate;
                     if (ServerLastTimeNotes != "")
                     {
                         sFromDate = DateTime.Parse(ServerLastTimeNotes).ToString("yyyy-MM-dd HH:mm:ss");
@@ -585,6 +590,7 @@ namespace PrinoVex.Archiving.Engine
                     archiveNotes(objFilter, (RDOFolder)searchFolder);
 
                     ServerLastTimeCalender = GetLastReceivedOrModifiedTime(strFilterReceivingTime, "Calender");
+                    sFromDate = baseFromDate;
                     if (ServerLastTimeCalender != "")
                     {
                         sFromDate = DateTime.Parse(ServerLastTimeCalender).ToString("yyyy-MM-dd HH:mm:ss");
@@ -594,6 +600,7 @@ namespace PrinoVex.Archiving.Engine
                     archiveCalender(objFilter, (RDOFolder)searchFolder);
 
                     ServerLastTimeJournal = GetLastReceivedOrModifiedTime(strFilterReceivingTime, "Journal");
+                    sFromDate = baseFromDate;
                     if (ServerLastTimeJournal != "")
                     {
                         sFromDate = DateTime.Parse(ServerLastTimeJournal).ToString("yyyy-MM-dd HH:mm:ss");
