@@ -257,6 +257,25 @@ namespace ArchiveTests
         }
 
         [Fact]
+        public void FoldersSharingANameEachKeepTheirOwnSubfolders()
+        {
+            using (Workspace ws = new Workspace())
+            {
+                string[] branches = { "Inbox", "Notes", "Sent Items" };
+                foreach (string branch in branches)
+                    Directory.CreateDirectory(Path.Combine(ws.StorePath, branch, "Archive", "Old"));
+                ws.Register();
+                Func<string, DataRow> folder = path => Workspace.Query("Folder", "FolderPath = '" + path + "'", "FolderID", "ParentFolderID").Rows.Cast<DataRow>().Single();
+                foreach (string branch in branches)
+                {
+                    string archive = @"\\Mailbox\" + branch + @"\Archive";
+                    Assert.Equal(folder(@"\\Mailbox\" + branch)["FolderID"].ToString(), folder(archive)["ParentFolderID"].ToString());
+                    Assert.Equal(folder(archive)["FolderID"].ToString(), folder(archive + @"\Old")["ParentFolderID"].ToString());
+                }
+            }
+        }
+
+        [Fact]
         public void ScheduleListsMailboxesByTheirArchivedTime()
         {
             using (Workspace ws = new Workspace())

@@ -19,8 +19,8 @@ namespace PrinoVex.Archiving.Engine
             // and the whole tree are written by a single ExecuteQuery call once the recursion has
             // finished.
             StringBuilder str = new StringBuilder(100);
-            // Maps each generated folder ID (as a string) to its display name; GetParentFolderId
-            // searches this map by name to link each child to its parent.
+            // Maps each generated folder ID (as a string) to its folder path; GetParentFolderId
+            // searches this map by path to link each child to its parent.
             Hashtable store = new Hashtable();
             try
             {
@@ -46,7 +46,7 @@ namespace PrinoVex.Archiving.Engine
                 string[] data = { fldID.ToString(), storeName, "0", FtcYIOgrY3.ToString(), "0", @"\\" + storeName };
                 if (!store.Contains(fldID.ToString()))
                 {
-                    store.Add(fldID.ToString(), storeName);
+                    store.Add(fldID.ToString(), @"\\" + storeName);
                 }
                 str.Append(InsertFolderRecord(folderFields, folderCols, data));
                 str.Append(";");
@@ -68,7 +68,7 @@ namespace PrinoVex.Archiving.Engine
 
         /// <summary>
         /// Walks the tree depth first, adding one insert per folder to folderData. A parent is
-        /// always registered in store before its children are visited, so the name lookup for a
+        /// always registered in store before its children are visited, so the path lookup for a
         /// parent can find it.
         /// </summary>
         private void CreateFolderEntry(RDOFolder2 parentFolder, string[] folderFields, XmlNodeList folderCols, StringBuilder folderData, Hashtable store)
@@ -79,16 +79,15 @@ namespace PrinoVex.Archiving.Engine
                 foreach (RDOFolder2 subFolder in parentFolder.Folders)
                 {
                     string name = (subFolder).Name.ToString();
-                    // The parent is matched by name alone. When two folders share a name, such as
-                    // two folders called Archive, GetParentFolderId returns whichever entry the
-                    // Hashtable yields first, so a child may be linked to the wrong one.
-                    string parent = ((RDOFolder)subFolder.Parent).Name.ToString();
+                    // The parent is matched by its path, so two folders that share a name, such as
+                    // two folders called Archive, each keep their own children.
+                    string parent = EscapeFolderPath(((RDOFolder2)subFolder.Parent).FolderPath);
                     fldID = generateNewID();
                     // The check stops a duplicate key from making Hashtable.Add throw. If the ID
-                    // generator repeats a value, the folder keeps the earlier name in the map.
+                    // generator repeats a value, the folder keeps the earlier path in the map.
                     if (!store.Contains(fldID.ToString()))
                     {
-                        store.Add(fldID.ToString(), name);
+                        store.Add(fldID.ToString(), EscapeFolderPath((subFolder).FolderPath));
                     }
                     folderPath = EscapeFolderPath((subFolder).FolderPath);
                     string[] data = { fldID.ToString(), EscapeFolderPath(name), GetParentFolderId(store, parent).ToString(), FtcYIOgrY3.ToString(), (subFolder).DefaultItemType.ToString(), folderPath };
@@ -153,7 +152,7 @@ namespace PrinoVex.Archiving.Engine
         }
 
         /// <summary>
-        /// Compares names without regard to case. Returns 0 when no entry matches, which is the
+        /// Compares paths without regard to case. Returns 0 when no entry matches, which is the
         /// same parent value the store root uses.
         /// </summary>
         private int GetParentFolderId(Hashtable store, string parentFolderName)
