@@ -63,6 +63,28 @@ namespace ArchiveTests
         }
 
         [Fact]
+        public void RecordsCreatedAtTheSameTimeGetDistinctIds()
+        {
+            using (Workspace ws = new Workspace())
+            {
+                string[][] ids = new string[2][];
+                Action<int> create = t =>
+                {
+                    PSTArchiveEngine engine = new PSTArchiveEngine();
+                    ids[t] = Enumerable.Range(0, 25).Select(n =>
+                    {
+                        string[] data = { "", "note " + t + "-" + n };
+                        Assert.True(engine.CreateTableRecord("Notes", new[] { "NotesID", "Subject" }, data));
+                        return data[0];
+                    }).ToArray();
+                };
+                System.Threading.Tasks.Parallel.Invoke(() => create(0), () => create(1));
+                Assert.Equal(50, ids[0].Concat(ids[1]).Distinct().Count());
+                Assert.Equal(50, Workspace.Query("Notes", null, "NotesID").Rows.Count);
+            }
+        }
+
+        [Fact]
         public void SecondRunAddsOnlyNewItemsAndBatchesStopAtTheToDate()
         {
             using (Workspace ws = new Workspace())

@@ -157,10 +157,13 @@ namespace PrinoVex.Archiving.Engine
             }
         }
 
+        // One lock for every engine in the process, so no two calls read the same last ID.
+        private static readonly object generateIdLock = new object();
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         private int generateNewID()
         {
-            lock (new object())
+            lock (generateIdLock)
             {
                 // This returns the value stored before the increment. For example, if 41 is
                 // stored, the call returns 41 and leaves 42.
