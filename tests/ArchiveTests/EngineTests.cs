@@ -63,6 +63,35 @@ namespace ArchiveTests
         }
 
         [Fact]
+        public void MultiValuedFieldLeftEmptyIsNotTakenFromThePreviousItem()
+        {
+            using (Workspace ws = new Workspace())
+            {
+                // the map also keeps Categories, a field with several values, for these three types
+                string map = File.ReadAllText("Schema/MapSchema.xml");
+                foreach (string table in new[] { "Contact", "DistributionList", "Calender" })
+                {
+                    map = map.Replace("</" + table + ">", "<Column Type=\"Object[]\">Categories</Column></" + table + ">");
+                    new PSTArchiveEngine().ExecuteQueryFromDatabase(new StringBuilder("ALTER TABLE " + table + " ADD COLUMN Categories TEXT"));
+                }
+                File.WriteAllText("Schema/MapSchema.xml", map);
+                foreach (string file in new[] { @"Contacts/carol-diaz.txt", @"Contacts/project-team.txt", @"Calendar/2025-04-08-planning.txt" })
+                    File.WriteAllText(Path.Combine(ws.StorePath, file), "Categories: Clients\nCategories: Fair\n" + File.ReadAllText(Path.Combine(ws.StorePath, file)));
+                // a later item of each type without categories
+                File.WriteAllText(Path.Combine(ws.StorePath, "Contacts", "dan-lee.txt"), "MessageClass: IPM.Contact\nFullName: Dan Lee\nLastModificationTime: 2025-02-12 09:00:00\n");
+                File.WriteAllText(Path.Combine(ws.StorePath, "Contacts", "walkers.txt"), "MessageClass: IPM.DistList\nDLName: Walkers\nMember: alice.walker@example.com\nLastModificationTime: 2025-02-13 09:00:00\n");
+                File.WriteAllText(Path.Combine(ws.StorePath, "Calendar", "review.txt"), "MessageClass: IPM.Appointment\nSubject: Review\nLastModificationTime: 2025-04-03 09:00:00\n");
+                ws.Register();
+                new PSTArchiveEngine().ArchiveStore(ws.StorePath, ArchiveFilter());
+
+                Assert.Equal("Clients", Workspace.Query("Contact", "FullName = 'Carol Diaz'", "Categories").Rows[0][0]);
+                Assert.Equal("", Workspace.Query("Contact", "FullName = 'Dan Lee'", "Categories").Rows[0][0]);
+                Assert.Equal("", Workspace.Query("DistributionList", "DLName = 'Walkers'", "Categories").Rows[0][0]);
+                Assert.Equal("", Workspace.Query("Calender", "Subject = 'Review'", "Categories").Rows[0][0]);
+            }
+        }
+
+        [Fact]
         public void RecordsCreatedAtTheSameTimeGetDistinctIds()
         {
             using (Workspace ws = new Workspace())

@@ -382,9 +382,10 @@ namespace PrinoVex.Archiving.Engine
                                 hfoYfJ3d49[i] = Convert.ToDateTime(objDistlist.Fields[iterx.InnerText]).ToString("yyyy-MM-dd HH:mm:ss");
                                 break;
                             // Only the first element of a multi-valued property is kept. When the
-                            // array is null, the slot at index i is left unchanged.
+                            // array is null, the slot at index i is emptied.
                             case "Object[]":
                                 object[] objstrVal = (object[])objDistlist.Fields[iterx.InnerText];
+                                hfoYfJ3d49[i] = null;
                                 if (objstrVal != null)
                                 {
                                     hfoYfJ3d49[i] = escapeSqlValue(objstrVal[0].ToString());
@@ -474,9 +475,10 @@ namespace PrinoVex.Archiving.Engine
                                     hfoYfJ3d49[i] = Convert.ToDateTime(objContact.Fields[iterx.InnerText]).ToString("yyyy-MM-dd HH:mm:ss");
                                     break;
                                 // Only the first element is kept. When the array is null, the slot
-                                // keeps its earlier content.
+                                // is emptied.
                                 case "Object[]":
                                     object[] objstrVal = (object[])objContact.Fields[iterx.InnerText];
+                                    hfoYfJ3d49[i] = null;
                                     if (objstrVal != null)
                                     {
                                         hfoYfJ3d49[i] = escapeSqlValue(objstrVal[0].ToString());
@@ -569,9 +571,10 @@ namespace PrinoVex.Archiving.Engine
                                     hfoYfJ3d49[i] = Convert.ToDateTime(objAppointmentItem.Fields[iterx.InnerText]).ToString("yyyy-MM-dd HH:mm:ss");
                                     break;
                                 // Only the first element is kept. When the array is null, the slot
-                                // keeps its earlier content.
+                                // is emptied.
                                 case "Object[]":
                                     object[] objstrVal = (object[])objAppointmentItem.Fields[iterx.InnerText];
+                                    hfoYfJ3d49[i] = null;
                                     if (objstrVal != null)
                                     {
                                         hfoYfJ3d49[i] = escapeSqlValue(objstrVal[0].ToString());
@@ -669,9 +672,10 @@ namespace PrinoVex.Archiving.Engine
                                     hfoYfJ3d49[i] = Convert.ToDateTime(objNoteItem.Fields[iterx.InnerText]).ToString("yyyy-MM-dd HH:mm:ss");
                                     break;
                                 // Only the first element is kept. When the array is null, the slot
-                                // keeps its earlier content.
+                                // is emptied.
                                 case "Object[]":
                                     object[] objstrVal = (object[])objNoteItem.Fields[iterx.InnerText];
+                                    hfoYfJ3d49[i] = null;
                                     if (objstrVal != null)
                                     {
                                         hfoYfJ3d49[i] = escapeSqlValue(objstrVal[0].ToString());
@@ -768,9 +772,10 @@ namespace PrinoVex.Archiving.Engine
                                     hfoYfJ3d49[i] = Convert.ToDateTime(objTaskItem.Fields[iterx.InnerText]).ToString("yyyy-MM-dd HH:mm:ss");
                                     break;
                                 // Only the first element is kept. When the array is null, the slot
-                                // keeps its earlier content.
+                                // is emptied.
                                 case "Object[]":
                                     object[] objstrVal = (object[])objTaskItem.Fields[iterx.InnerText];
+                                    hfoYfJ3d49[i] = null;
                                     if (objstrVal != null)
                                     {
                                         hfoYfJ3d49[i] = escapeSqlValue(objstrVal[0].ToString());

@@ -104,8 +104,9 @@ namespace PrinoVex.Archiving.Engine
                                 break;
                             case "Object[]":
                                 // Only the first element of an array field is kept. A null array
-                                // leaves the slot unchanged.
+                                // empties the slot.
                                 object[] objAtt = (object[])objOutLookAppointment.Fields[XmlNodeCalender.InnerText];
+                                hfoYfJ3d49[intAttendees] = null;
                                 if (objAtt != null)
                                 {
                                     hfoYfJ3d49[intAttendees] = objAtt[0].ToString();
