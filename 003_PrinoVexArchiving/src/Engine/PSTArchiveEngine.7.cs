@@ -47,12 +47,12 @@ namespace PrinoVex.Archiving.Engine
             try
             {
                 connectDatabase();
-                // Any failure during synchronisation is swallowed without logging, so callers
-                // cannot tell it failed.
+                // A failure is passed on to the caller, as CallIndexQuery does.
                 dataAccessLayer.Synchronous();
             }
             catch (Exception ex)
             {
+                throw ex;
             }
         }
         /// <summary>
