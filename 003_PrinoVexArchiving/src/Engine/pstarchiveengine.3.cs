@@ -108,15 +108,15 @@ namespace PrinoVex.Archiving.Engine
 
         /// <summary>
         /// Decodes the %25 and %2F escapes that
-        /// Redemption uses in folder paths. %25 is decoded first, so %252F becomes %2F and is then
-        /// decoded a second time to /.
+        /// Redemption uses in folder paths. %2F is decoded first, so %252F (a name holding the
+        /// text %2F) becomes %2F and is not decoded a second time to /.
         /// </summary>
         private string EscapeFolderPath(string path)
         {
             try
             {
-                path = path.Replace("%25", "%");
                 path = path.Replace("%2F", "/");
+                path = path.Replace("%25", "%");
                 return path;
             }
             catch (Exception ex)
