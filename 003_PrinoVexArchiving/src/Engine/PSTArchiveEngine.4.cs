@@ -52,6 +52,7 @@ namespace PrinoVex.Archiving.Engine
             catch (Exception ex)
             {
                 m_objLogFile.Error(System.DateTime.Now.ToString() + "PSTArchiveEngine    ->  searchFolderQueryExecution    ->  " + ex.StackTrace + Environment.NewLine + ex.Message);
+                throw ex;
             }
         }
       #region Get Data  
