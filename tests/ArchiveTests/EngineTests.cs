@@ -130,6 +130,7 @@ namespace ArchiveTests
                 Assert.Equal(2, Workspace.Query("ArchivedHistory", null, "ArchivingID").Rows.Count);
                 // no distribution list was ever archived, and the types after it still are
                 Assert.Single(Workspace.Query("Notes", "Subject = 'Gate code'", "NotesID").Rows);
+                Assert.Single(Workspace.Query("Contact", null, "ContactsID").Rows);
             }
         }
 

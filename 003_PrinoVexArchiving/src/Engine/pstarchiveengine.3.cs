@@ -546,13 +546,14 @@ namespace PrinoVex.Archiving.Engine
                 {
                     strFilterReceivingTime = "LastModificationTime";
                     // An item type with nothing archived yet starts from ArchiveBaseDate, as mail
-                    // does on its first run, not from another type's last time.
+                    // does on its first run, not from another type's last time. A type with a last
+                    // time starts a second after it, so the items stored then are not stored again.
                     string baseFromDate = DateTime.Parse(config.AppSettings.Settings["ArchiveBaseDate"].Value.ToString()).ToString("yyyy-MM-dd HH:mm:ss");
                     ServerLastTimeContact = GetLastReceivedOrModifiedTime(strFilterReceivingTime, "Contact");
                     sFromDate = baseFromDate;
                     if (ServerLastTimeContact != "")
                     {
-                        sFromDate = DateTime.Parse(ServerLastTimeContact).ToString("yyyy-MM-dd HH:mm:ss");
+                        sFromDate = DateTime.Parse(ServerLastTimeContact).AddSeconds(1).ToString("yyyy-MM-dd HH:mm:ss");
                     }
                     strFilterMessageClass = config.AppSettings.Settings["ContactMessageClass"].Value.ToString();
                     archiveByFilter(sFromDate, sharepntoDate, strFilterMessageClass, strFilterReceivingTime);
@@ -562,7 +563,7 @@ namespace PrinoVex.Archiving.Engine
                     sFromDate = baseFromDate;
                     if (ServerLastTimeDistributionList != "")
                     {
-                        sFromDate = DateTime.Parse(ServerLastTimeDistributionList).ToString("yyyy-MM-dd HH:mm:ss");
+                        sFromDate = DateTime.Parse(ServerLastTimeDistributionList).AddSeconds(1).ToString("yyyy-MM-dd HH:mm:ss");
                     }
                     strFilterMessageClass = config.AppSettings.Settings["DistributionListMessageClass"].Value.ToString();
                     archiveByFilter(sFromDate, sharepntoDate, strFilterMessageClass, strFilterReceivingTime);
@@ -572,7 +573,7 @@ namespace PrinoVex.Archiving.Engine
                     sFromDate = baseFromDate;
                     if (ServerLastTimeTasks != "")
                     {
-                        sFromDate = DateTime.Parse(ServerLastTimeTasks).ToString("yyyy-MM-dd HH:mm:ss");
+                        sFromDate = DateTime.Parse(ServerLastTimeTasks).AddSeconds(1).ToString("yyyy-MM-dd HH:mm:ss");
                     }
                     strFilterMessageClass = config.AppSettings.Settings["TaskMessageClass"].Value.ToString();
                     archiveByFilter(sFromDate, sharepntoDate, strFilterMessageClass, strFilterReceivingTime);
@@ -582,7 +583,7 @@ namespace PrinoVex.Archiving.Engine
                     sFromDate = baseFromDate;
                     if (ServerLastTimeNotes != "")
                     {
-                        sFromDate = DateTime.Parse(ServerLastTimeNotes).ToString("yyyy-MM-dd HH:mm:ss");
+                        sFromDate = DateTime.Parse(ServerLastTimeNotes).AddSeconds(1).ToString("yyyy-MM-dd HH:mm:ss");
                     }
                     strFilterMessageClass = config.AppSettings.Settings["NoteMessageClass"].Value.ToString();
                     archiveByFilter(sFromDate, sharepntoDate, strFilterMessageClass, strFilterReceivingTime);
@@ -592,7 +593,7 @@ namespace PrinoVex.Archiving.Engine
                     sFromDate = baseFromDate;
                     if (ServerLastTimeCalender != "")
                     {
-                        sFromDate = DateTime.Parse(ServerLastTimeCalender).ToString("yyyy-MM-dd HH:mm:ss");
+                        sFromDate = DateTime.Parse(ServerLastTimeCalender).AddSeconds(1).ToString("yyyy-MM-dd HH:mm:ss");
                     }
                     strFilterMessageClass = config.AppSettings.Settings["CalendarMessageClass"].Value.ToString();
                     archiveByFilter(sFromDate, sharepntoDate, strFilterMessageClass, strFilterReceivingTime);
@@ -602,7 +603,7 @@ namespace PrinoVex.Archiving.Engine
                     sFromDate = baseFromDate;
                     if (ServerLastTimeJournal != "")
                     {
-                        sFromDate = DateTime.Parse(ServerLastTimeJournal).ToString("yyyy-MM-dd HH:mm:ss");
+                        sFromDate = DateTime.Parse(ServerLastTimeJournal).AddSeconds(1).ToString("yyyy-MM-dd HH:mm:ss");
                     }
                     strFilterMessageClass = config.AppSettings.Settings["JournalMessageClass"].Value.ToString();
                     archiveByFilter(sFromDate, sharepntoDate, strFilterMessageClass, strFilterReceivingTime);
