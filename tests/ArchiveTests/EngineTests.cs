@@ -328,6 +328,27 @@ namespace ArchiveTests
         }
 
         [Fact]
+        public void FoldersWithASlashInTheirNameKeepOneRowAndTheirItems()
+        {
+            using (Workspace ws = new Workspace())
+            {
+                // on disk the stand-in keeps a slash in a folder name as %2F
+                string family = Path.Combine(ws.StorePath, "Contacts", "Family%2FFriends");
+                Directory.CreateDirectory(family);
+                File.WriteAllText(Path.Combine(family, "zoe.txt"), "MessageClass: IPM.Contact\nFullName: Zoe Hart\nLastModificationTime: 2025-02-12 09:00:00\n");
+                ws.Register();
+                string reports = Path.Combine(ws.StorePath, "Inbox", "Q1%2FQ2");
+                Directory.CreateDirectory(reports);
+                AddMail(reports, "a.txt", "Half year", "2025-08-01 10:00:00");
+                new PSTArchiveEngine().ArchiveStore(ws.StorePath, ArchiveFilter());
+
+                Func<string, string> folderId = path => Workspace.Query("Folder", "FolderPath = '" + path + "'", "FolderID").Rows.Cast<DataRow>().Single()[0].ToString();
+                Assert.Equal(folderId(@"\\Mailbox\Inbox\Q1/Q2"), Workspace.Query("Email", "Subject = 'Half year'", "FolderID").Rows[0][0].ToString());
+                Assert.Equal(folderId(@"\\Mailbox\Contacts\Family/Friends"), Workspace.Query("Contact", "FullName = 'Zoe Hart'", "FolderID").Rows[0][0].ToString());
+            }
+        }
+
+        [Fact]
         public void ScheduleListsMailboxesByTheirArchivedTime()
         {
             using (Workspace ws = new Workspace())

@@ -257,7 +257,7 @@ namespace PrinoVex.Archiving.Engine
                         xtGYWIqRV7.Append(configureRootFolder(temppath));
                         DataRow dr = MTlYPDxmWo.NewRow();
                         dr["FolderID"] = fldID;
-                        dr["FolderPath"] = pRFolder.FolderPath.ToString();
+                        dr["FolderPath"] = temppath;
                         MTlYPDxmWo.Rows.Add(dr);
                     }
 
@@ -420,7 +420,7 @@ namespace PrinoVex.Archiving.Engine
                 RDODistListItem item = (RDODistListItem)item1;
                 RDOFolder2 pRFold = (RDOFolder2)item1.Parent;
 
-                DataRow[] resultRows = MTlYPDxmWo.Select("FolderPath = '" + pRFold.FolderPath.ToString().Replace("'", "''") + "'");
+                DataRow[] resultRows = MTlYPDxmWo.Select("FolderPath = '" + EscapeFolderPath(pRFold.FolderPath.ToString()).Replace("'", "''") + "'");
 
                 for (int i = 0; i < resultRows.Length; i++)
                 {
@@ -483,7 +483,7 @@ namespace PrinoVex.Archiving.Engine
                 RDOFolder2 pRFold = (RDOFolder2)item1.Parent;
 
 
-                DataRow[] resultRows = MTlYPDxmWo.Select("FolderPath = '" + pRFold.FolderPath.ToString().Replace("'", "''") + "'");                
+                DataRow[] resultRows = MTlYPDxmWo.Select("FolderPath = '" + EscapeFolderPath(pRFold.FolderPath.ToString()).Replace("'", "''") + "'");                
                 for (int i = 0; i < resultRows.Length; i++)
                 {
                     DataRow row = resultRows[i];
@@ -574,7 +574,7 @@ namespace PrinoVex.Archiving.Engine
                 RDOAppointmentItem item = (RDOAppointmentItem)item1;
                 RDOFolder2 pRFold = (RDOFolder2)item1.Parent;
 
-                DataRow[] resultRows = MTlYPDxmWo.Select("FolderPath = '" + pRFold.FolderPath.ToString().Replace("'", "''") + "'");                
+                DataRow[] resultRows = MTlYPDxmWo.Select("FolderPath = '" + EscapeFolderPath(pRFold.FolderPath.ToString()).Replace("'", "''") + "'");                
                 for (int i = 0; i < resultRows.Length; i++)
                 {
                     DataRow row = resultRows[i];
@@ -637,7 +637,7 @@ namespace PrinoVex.Archiving.Engine
                 RDOFolder2 pRFold = (RDOFolder2)item1.Parent;
 
 
-                DataRow[] resultRows = MTlYPDxmWo.Select("FolderPath = '" + pRFold.FolderPath.ToString().Replace("'", "''") + "'");                
+                DataRow[] resultRows = MTlYPDxmWo.Select("FolderPath = '" + EscapeFolderPath(pRFold.FolderPath.ToString()).Replace("'", "''") + "'");                
                 for (int i = 0; i < resultRows.Length; i++)
                 {
                     DataRow row = resultRows[i];
@@ -702,7 +702,7 @@ namespace PrinoVex.Archiving.Engine
                 RDOTaskItem item = (RDOTaskItem)item1;
                 RDOFolder2 pRFold = (RDOFolder2)item1.Parent;
 
-                DataRow[] resultRows = MTlYPDxmWo.Select("FolderPath = '" + pRFold.FolderPath.ToString().Replace("'", "''") + "'");                
+                DataRow[] resultRows = MTlYPDxmWo.Select("FolderPath = '" + EscapeFolderPath(pRFold.FolderPath.ToString()).Replace("'", "''") + "'");                
                 for (int index = 0; index < resultRows.Length; index++)
                 {
                     DataRow row = resultRows[index];

@@ -68,7 +68,7 @@ namespace PrinoVex.Archiving.Engine
                 // Single quotes in the folder path are doubled so that a path containing an
                 // apostrophe still forms a valid DataTable filter expression instead of ending the
                 // quoted literal early.
-                DataRow[] folderrow = MTlYPDxmWo.Select("FolderPath = '" + (objRDOFolder.FolderPath.ToString().Replace("'", "''")) + "'");// Where clause
+                DataRow[] folderrow = MTlYPDxmWo.Select("FolderPath = '" + (EscapeFolderPath(objRDOFolder.FolderPath.ToString()).Replace("'", "''")) + "'");// Where clause
                 // If several rows share the path, the last one sets fldID. If none match,
                 // fldID keeps the value from the previous item, and the FOLDERID column then
                 // receives that value.

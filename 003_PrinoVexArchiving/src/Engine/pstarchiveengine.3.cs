@@ -408,13 +408,13 @@ namespace PrinoVex.Archiving.Engine
                 }
 
                 // For a new folder, PXulcanqH builds the insert and is expected to set fldID
-                // before the row is cached. The cached row keeps the unescaped path, so a later
-                // Select with an escaped quote will still match it.
+                // before the row is cached. The cached row keeps the decoded path, as the stored
+                // rows do, so a later Select for this folder matches it.
                 if (!check) {
                     sbFolderInsert.Append(configureRootFolder(folder_path));
                     DataRow foldersDetials = MTlYPDxmWo.NewRow();
                     foldersDetials["FolderID"] = fldID;
-                    foldersDetials["FolderPath"] = folder.FolderPath.ToString();
+                    foldersDetials["FolderPath"] = folder_path;
                     MTlYPDxmWo.Rows.Add(foldersDetials);
             } 
         } 
