@@ -418,10 +418,7 @@ namespace PrinoVex.Archiving.Engine
                     getFolderInstance(currFolder, folder, path);
                     if (sEWY0FnIhG == null)
                     {
-                        folder = folder.Replace("%25", "%");
-                        folder = folder.Replace("%2F", "/");
-                        // The name is decoded before Add, so the new folder gets the plain name
-                        // rather than the encoded form.
+                        // The stored name is already decoded, so the new folder gets it as it is.
                         sEWY0FnIhG = subFolder.Folders.Add(folder, folderType);
                     }
                     // The found or newly created folder becomes the parent for the next path
